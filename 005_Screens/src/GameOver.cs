@@ -1,0 +1,13 @@
+using Util;
+using World;
+
+namespace Screens
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    public class GameOver
+    {
+        
+    }
+}
