@@ -67,7 +67,11 @@ namespace Characters
             ThrowDown,
             ThrowUp,
             ThrowRight,
-            ThrowLeft
+            ThrowLeft,
+            RIGHTRUNNING,
+            LEFTRUNNING,
+            UPRUNNING,
+            DOWNRUNNING
         }
 
         /// <summary>
@@ -168,7 +172,7 @@ namespace Characters
                 DrawAvatarHurt = false;
                 CurrentPosition = Vector2.Zero;
                 FuturePosition = Vector2.Zero;
-                Position = PublicEnums.AvatarPosition.OnFeet;
+                Position = PublicEnums.AvatarPosition.Stand;
                 Width = WorldManager.WorldConfig.AvatarWidth;
                 Height = WorldManager.WorldConfig.AvatarHeight;
                 Offset = 0;
@@ -317,8 +321,8 @@ namespace Characters
                 // states keep CurrentState while Position still changes.
                 switch (pos)
                 {
-                    case PublicEnums.AvatarPosition.OnFeet:
-                        Position = PublicEnums.AvatarPosition.OnFeet;
+                    case PublicEnums.AvatarPosition.Stand:
+                        Position = PublicEnums.AvatarPosition.Stand;
 
                         // Standing up maps only the four straight lay-down states back to idle. A
                         // dive state stays as it is.
@@ -338,8 +342,8 @@ namespace Characters
                                 break;
                         }
                         break;
-                    case PublicEnums.AvatarPosition.OnGround:
-                        Position = PublicEnums.AvatarPosition.OnGround;
+                    case PublicEnums.AvatarPosition.Lay:
+                        Position = PublicEnums.AvatarPosition.Lay;
 
                         switch (CurrentState)
                         {
@@ -357,8 +361,8 @@ namespace Characters
                                 break;
                         }
                         break;
-                    case PublicEnums.AvatarPosition.InWater:
-                        Position = PublicEnums.AvatarPosition.InWater;
+                    case PublicEnums.AvatarPosition.Dive:
+                        Position = PublicEnums.AvatarPosition.Dive;
 
                         // Both idle and lay-down states map to the dive facing the same way.
                         switch (CurrentState)
@@ -409,7 +413,7 @@ namespace Characters
                 // first walk frame of each straight direction; other frames are left unchanged.
                 switch (pos)
                 {
-                    case PublicEnums.AvatarPosition.OnFeet:
+                    case PublicEnums.AvatarPosition.Stand:
                         switch (CurrentState)
                         {
                             case States.GoDown1:
@@ -428,8 +432,8 @@ namespace Characters
                         break;
                     // This and the InWater branch copy SetState's mapping, so both must be changed
                     // together.
-                    case PublicEnums.AvatarPosition.OnGround:
-                        Position = PublicEnums.AvatarPosition.OnGround;
+                    case PublicEnums.AvatarPosition.Lay:
+                        Position = PublicEnums.AvatarPosition.Lay;
 
                         switch (CurrentState)
                         {
@@ -447,8 +451,8 @@ namespace Characters
                                 break;
                         }
                         break;
-                    case PublicEnums.AvatarPosition.InWater:
-                        Position = PublicEnums.AvatarPosition.InWater;
+                    case PublicEnums.AvatarPosition.Dive:
+                        Position = PublicEnums.AvatarPosition.Dive;
 
                         switch (CurrentState)
                         {
@@ -763,7 +767,7 @@ namespace Characters
             try
             {
                 // Go to the death screen
-                Cache.CurrentScreen = Cache.Screen.Death;
+                Cache.CurrentScreen = Cache.Screen.GameOver;
             }
             catch (Exception ex)
             {
@@ -1298,7 +1302,7 @@ namespace Characters
             {
                 switch (Position)
                 {
-                    case PublicEnums.AvatarPosition.OnFeet:
+                    case PublicEnums.AvatarPosition.Stand:
                         // The direction comes from the current (head) checkpoint. None falls back
                         // to the next point's direction.
                         switch (CurrentMoveCheckpoint.FollowDirection)
@@ -1325,9 +1329,9 @@ namespace Characters
                         break;
                     // Lying down chooses no direction, so CurrentState stays as it was. The flag
                     // below is still set, so no new choice is tried until the next checkpoint.
-                    case PublicEnums.AvatarPosition.OnGround:
+                    case PublicEnums.AvatarPosition.Lay:
                         break;
-                    case PublicEnums.AvatarPosition.InWater:
+                    case PublicEnums.AvatarPosition.Dive:
                         switch (CurrentMoveCheckpoint.FollowDirection)
                         {
                             case MovePatternCheckpoint.Direction.None:
@@ -1452,7 +1456,7 @@ namespace Characters
 
                 switch (Position)
                 {
-                    case PublicEnums.AvatarPosition.OnFeet:
+                    case PublicEnums.AvatarPosition.Stand:
                         // On feet this reads the next point's direction.
                         switch (MovePoints[_CurrentMoveCheckpointIndex + 1].FollowDirection)
                         {
@@ -1474,7 +1478,7 @@ namespace Characters
                                 break;
                         }
                         break;
-                    case PublicEnums.AvatarPosition.InWater:
+                    case PublicEnums.AvatarPosition.Dive:
                         // In water this reads the current point's direction. Lying down sets
                         // nothing here.
                         switch (MovePoints[_CurrentMoveCheckpointIndex].FollowDirection)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Util.Helpers;
 using Characters.Helpers;
-using Util.Helpers.Media;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
@@ -84,7 +83,7 @@ namespace Characters {
         public NPC() {
             try {
                 ID = string.Empty;
-                NPCType = PublicEnums.NPCType.Neutral;
+                NPCType = PublicEnums.NPCType.neutral;
                 Textures = new List<NPCTexture>();
                 CurrentPosX = 0;
                 CurrentPosY = 0;
@@ -108,7 +107,7 @@ namespace Characters {
                 _FieldOfViewRect1 = null;
                 _FieldOfViewRect2 = null;
                 _FieldOfViewRect3 = null;
-                CurrentState = PublicEnums.NPCState.Patrol;
+                CurrentState = PublicEnums.NPCState.Walking;
                 _IsWaiting = false;
                 _DistractionControlRect = null;
             } catch (Exception e) {
@@ -128,20 +127,20 @@ namespace Characters {
             try {
                 switch (NPCTypeString) {
                     case "Hostile":
-                        NPCType = PublicEnums.NPCType.Hostile;
+                        NPCType = PublicEnums.NPCType.hostile;
                         break;
                     case "Story":
-                        NPCType = PublicEnums.NPCType.Story;
+                        NPCType = PublicEnums.NPCType.story;
                         break;
                     case "Neutral":
-                        NPCType = PublicEnums.NPCType.Neutral;
+                        NPCType = PublicEnums.NPCType.neutral;
                         break;
                 }
 
                 for (int i = 0; i < Events.Count; i++) {
                     switch (Events[i].EventTypeString) {
                         case "onAvatarSpotted":
-                            Events[i].EventType = PublicEnums.EventType.AvatarSpotted;
+                            Events[i].EventType = PublicEnums.EventType.onAvatarSpotted;
                             Events[i].EventTypeString = null;
                             break;
                     }
@@ -160,7 +159,7 @@ namespace Characters {
                 for (int i = 0; i < Textures.Count; i++) {
                     switch (Textures[i].TextureTypeString) {
                         case "Walk1":
-                            Textures[i].TextureType = PublicEnums.NPCTextureType.Walk1;
+                            Textures[i].TextureType = PublicEnums.NPCTextureType.Walk;
                             break;
                         case "Attack":
                             Textures[i].TextureType = PublicEnums.NPCTextureType.Attack;
@@ -183,7 +182,7 @@ namespace Characters {
         /// </summary>
         public void MoveNPC() {
             try {
-                if (CurrentState == PublicEnums.NPCState.Patrol) {
+                if (CurrentState == PublicEnums.NPCState.Walking) {
                     // Cooldown after the avatar escapes: the three sight circles reappear one by
                     // one, each at least 1000 ms after the previous one was first drawn
                     // (_ElapsedMs4 is reset in _DrawFieldOfView). The early returns keep the NPC
@@ -251,35 +250,35 @@ namespace Characters {
                             case PublicEnums.NPCMoveDirection.None:
                                 _PrepareFieldOfView();
                                 break;
-                            case PublicEnums.NPCMoveDirection.Right:
+                            case PublicEnums.NPCMoveDirection.right:
                                 if (!_IsWaiting && !IsDistracting) {
                                     CurrentPosX += Step;
                                 }
 
                                 _PrepareFieldOfView();
                                 break;
-                            case PublicEnums.NPCMoveDirection.Left:
+                            case PublicEnums.NPCMoveDirection.left:
                                 if (!_IsWaiting && !IsDistracting) {
                                     CurrentPosX -= Step;
                                 }
 
                                 _PrepareFieldOfView();
                                 break;
-                            case PublicEnums.NPCMoveDirection.Up:
+                            case PublicEnums.NPCMoveDirection.up:
                                 if (!_IsWaiting && !IsDistracting) {
                                     CurrentPosY -= Step;
                                 }
 
                                 _PrepareFieldOfView();
                                 break;
-                            case PublicEnums.NPCMoveDirection.Down:
+                            case PublicEnums.NPCMoveDirection.down:
                                 if (!_IsWaiting && !IsDistracting) {
                                     CurrentPosY += Step;
                                 }
 
                                 _PrepareFieldOfView();
                                 break;
-                            case PublicEnums.NPCMoveDirection.CrossUpLeft:
+                            case PublicEnums.NPCMoveDirection.crossUpLeft:
                                 if (!_IsWaiting && !IsDistracting) {
                                     CurrentPosY -= Step;
                                     CurrentPosX -= Step;
@@ -295,7 +294,7 @@ namespace Characters {
 
                                 _PrepareFieldOfView();
                                 break;
-                            case PublicEnums.NPCMoveDirection.CrossDownRight:
+                            case PublicEnums.NPCMoveDirection.crossDownRight:
                                 if (!_IsWaiting && !IsDistracting) {
                                     CurrentPosY += Step;
                                     CurrentPosX += Step;
@@ -303,7 +302,7 @@ namespace Characters {
 
                                 _PrepareFieldOfView();
                                 break;
-                            case PublicEnums.NPCMoveDirection.CrossDownLeft:
+                            case PublicEnums.NPCMoveDirection.crossDownLeft:
                                 if (!_IsWaiting && !IsDistracting) {
                                     CurrentPosY += Step;
                                     CurrentPosX -= Step;
@@ -313,14 +312,14 @@ namespace Characters {
                                 break;
                         }
 
-                        _CurrentTexture = _GetTextureInstanceByType(PublicEnums.NPCTextureType.Walk1);
+                        _CurrentTexture = _GetTextureInstanceByType(PublicEnums.NPCTextureType.Walk);
                     } else {
                         // A stationary pattern counts as already at its end point, so only its
                         // wait time and field-of-view timers decide when to move on.
                         _XReached = true;
                         _YReached = true;
 
-                        _CurrentTexture = _GetTextureInstanceByType(PublicEnums.NPCTextureType.Walk1);
+                        _CurrentTexture = _GetTextureInstanceByType(PublicEnums.NPCTextureType.Walk);
                         _PrepareFieldOfView();
                     }
 
@@ -363,7 +362,7 @@ namespace Characters {
                             }
                         }
                     }
-                } else if (CurrentState == PublicEnums.NPCState.AttackMode) {
+                } else if (CurrentState == PublicEnums.NPCState.Attacking) {
                     // Attack logic waits until Draw has laid down the heat rectangle, since the
                     // avoidance checks below test against it.
                     if (!HeatDrawn) {
@@ -401,7 +400,7 @@ namespace Characters {
                         _ElapsedMs4 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                         
                         _AvatarSpotted = false;
-                        CurrentState = PublicEnums.NPCState.Patrol;
+                        CurrentState = PublicEnums.NPCState.Walking;
 
                         if (IsDistracting) {
                             ExitDistractingMode();
@@ -433,7 +432,7 @@ namespace Characters {
 
                 }
 
-                if (CurrentState == PublicEnums.NPCState.Patrol) {
+                if (CurrentState == PublicEnums.NPCState.Walking) {
                     if (_CurrentTexture != null) {
 
                         // A distracted NPC shows an icon above it (half its height higher);
@@ -455,7 +454,7 @@ namespace Characters {
 
                         _DrawFieldOfView();
                     }
-                } else if (CurrentState == PublicEnums.NPCState.AttackMode) {
+                } else if (CurrentState == PublicEnums.NPCState.Attacking) {
                     Cache.Draw(_CurrentTexture, new int[] {
                         CurrentPosX,
                         CurrentPosY,
@@ -631,21 +630,21 @@ namespace Characters {
                             // up-left, up, up-right, left, right, down-left, down, down-right; the
                             // first sector the thrown item touches sets the look and move
                             // direction.
-                            sector = new DirectionSector(new Rectangle(_DistractionControlRect[0], _DistractionControlRect[1], CurrentPosX - _DistractionControlRect[0], CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.CrossUpLeft, "CrossUpLeft", "A1");
+                            sector = new DirectionSector(new Rectangle(_DistractionControlRect[0], _DistractionControlRect[1], CurrentPosX - _DistractionControlRect[0], CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.crossUpLeft, "CrossUpLeft", "A1");
                             sectorList.Add(sector);
-                            sector = new DirectionSector(new Rectangle(CurrentPosX, _DistractionControlRect[1], CurrentPosX + Width, CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.Up, "Up", "A2");
+                            sector = new DirectionSector(new Rectangle(CurrentPosX, _DistractionControlRect[1], CurrentPosX + Width, CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.up, "Up", "A2");
                             sectorList.Add(sector);
                             sector = new DirectionSector(new Rectangle(CurrentPosX + Width, _DistractionControlRect[1], (_DistractionControlRect[2] - Width) - (CurrentPosX - _DistractionControlRect[0]), CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.CrossUpRight, "CrossUpRight", "A3");
                             sectorList.Add(sector);
-                            sector = new DirectionSector(new Rectangle(_DistractionControlRect[0], CurrentPosY, CurrentPosX - _DistractionControlRect[0], Height), PublicEnums.NPCMoveDirection.Left, "Left", "A4");
+                            sector = new DirectionSector(new Rectangle(_DistractionControlRect[0], CurrentPosY, CurrentPosX - _DistractionControlRect[0], Height), PublicEnums.NPCMoveDirection.left, "Left", "A4");
                             sectorList.Add(sector);
-                            sector = new DirectionSector(new Rectangle(CurrentPosX + Width, CurrentPosY, (_DistractionControlRect[2] - Width) - (CurrentPosX - _DistractionControlRect[0]), Height), PublicEnums.NPCMoveDirection.Right, "Right", "A5");
+                            sector = new DirectionSector(new Rectangle(CurrentPosX + Width, CurrentPosY, (_DistractionControlRect[2] - Width) - (CurrentPosX - _DistractionControlRect[0]), Height), PublicEnums.NPCMoveDirection.right, "Right", "A5");
                             sectorList.Add(sector);
-                            sector = new DirectionSector(new Rectangle(_DistractionControlRect[0], CurrentPosY + Height, CurrentPosX - _DistractionControlRect[0], CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.CrossDownLeft, "CrossDownLeft", "A6");
+                            sector = new DirectionSector(new Rectangle(_DistractionControlRect[0], CurrentPosY + Height, CurrentPosX - _DistractionControlRect[0], CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.crossDownLeft, "CrossDownLeft", "A6");
                             sectorList.Add(sector);
-                            sector = new DirectionSector(new Rectangle(CurrentPosX, CurrentPosY + Height, Width, CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.Down, "Down", "A7");
+                            sector = new DirectionSector(new Rectangle(CurrentPosX, CurrentPosY + Height, Width, CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.down, "Down", "A7");
                             sectorList.Add(sector);
-                            sector = new DirectionSector(new Rectangle(CurrentPosX + Width, CurrentPosY + Height, (_DistractionControlRect[2] - Width) - (CurrentPosX - _DistractionControlRect[0]), CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.CrossDownRight, "CrossDownRight", "A8");
+                            sector = new DirectionSector(new Rectangle(CurrentPosX + Width, CurrentPosY + Height, (_DistractionControlRect[2] - Width) - (CurrentPosX - _DistractionControlRect[0]), CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.crossDownRight, "CrossDownRight", "A8");
                             sectorList.Add(sector);
 
                             for (int j = 0; j < sectorList.Count; j++) {
@@ -844,7 +843,7 @@ namespace Characters {
                     // avatar across the other axis, and touch a sight circle. Any direction not
                     // listed is never cover.
                     switch (MovePatterns[MovePatternCt].MoveDirection) {
-                        case PublicEnums.NPCMoveDirection.Right:
+                        case PublicEnums.NPCMoveDirection.right:
                             if (MovePatterns[MovePatternCt].FieldsOfView[_FieldOfViewCT].FOVDirection == PublicEnums.FieldOfViewDirection.Right) {
                                 if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X < Cache.Avatar.CurrentPosition.X && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X > CurrentPosX) {
                                     if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y <= Cache.Avatar.CurrentPosition.Y && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y + rect[3] >= Cache.Avatar.CurrentPosition.Y + Cache.Avatar.Height) {
@@ -895,7 +894,7 @@ namespace Characters {
                                 }
                             }
                             break;
-                        case PublicEnums.NPCMoveDirection.Left:
+                        case PublicEnums.NPCMoveDirection.left:
                             if (MovePatterns[MovePatternCt].FieldsOfView[_FieldOfViewCT].FOVDirection == PublicEnums.FieldOfViewDirection.Left) {
                                 if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X > Cache.Avatar.CurrentPosition.X && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X < CurrentPosX) {
                                     if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y <= Cache.Avatar.CurrentPosition.Y && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y + rect[3] >= Cache.Avatar.CurrentPosition.Y + Cache.Avatar.Height) {
@@ -946,7 +945,7 @@ namespace Characters {
                                 }
                             }
                             break;
-                        case PublicEnums.NPCMoveDirection.Down:
+                        case PublicEnums.NPCMoveDirection.down:
                             if (MovePatterns[MovePatternCt].FieldsOfView[_FieldOfViewCT].FOVDirection == PublicEnums.FieldOfViewDirection.Down) {
                                 if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y < Cache.Avatar.CurrentPosition.Y && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y > CurrentPosY) {
                                     if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X <= Cache.Avatar.CurrentPosition.X && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X + rect[2] >= Cache.Avatar.CurrentPosition.X + Cache.Avatar.Width) {
@@ -977,7 +976,7 @@ namespace Characters {
                                 }
                             }
                             break;
-                        case PublicEnums.NPCMoveDirection.Up:
+                        case PublicEnums.NPCMoveDirection.up:
                             if (MovePatterns[MovePatternCt].FieldsOfView[_FieldOfViewCT].FOVDirection == PublicEnums.FieldOfViewDirection.Up) {
                                 if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y > Cache.Avatar.CurrentPosition.Y && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.Y < CurrentPosY) {
                                     if (LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X <= Cache.Avatar.CurrentPosition.X && LevelManager.CurrentMap.CurrentMapCell.Obstacles[i].Position.X + rect[2] >= Cache.Avatar.CurrentPosition.X + Cache.Avatar.Width) {
@@ -1151,13 +1150,13 @@ namespace Characters {
 
                             switch (_WhichFOVRectSpottedAvatar) {
                                 case 0:
-                                    World.EventHandler.RaiseEvent(World.EventHandler.GetEventByType(PublicEnums.EventType.AvatarSpotted, Events));
+                                    World.EventHandler.RaiseEvent(World.EventHandler.GetEventByType(PublicEnums.EventType.onAvatarSpotted, Events));
                                     break;
                                 case 1:
-                                    World.EventHandler.RaiseEvent(World.EventHandler.GetEventByType(PublicEnums.EventType.AvatarSpotted, Events));
+                                    World.EventHandler.RaiseEvent(World.EventHandler.GetEventByType(PublicEnums.EventType.onAvatarSpotted, Events));
                                     break;
                                 case 2:
-                                    World.EventHandler.RaiseEvent(World.EventHandler.GetEventByType(PublicEnums.EventType.AvatarSpotted, Events));
+                                    World.EventHandler.RaiseEvent(World.EventHandler.GetEventByType(PublicEnums.EventType.onAvatarSpotted, Events));
                                     break;
                             }
 
@@ -1377,7 +1376,7 @@ namespace Characters {
                 }
 
                 if (!_IsHeatCooling) {
-                    if (CurrentState != PublicEnums.NPCState.AttackMode) {
+                    if (CurrentState != PublicEnums.NPCState.Attacking) {
                         // _CircleTextureSet is never set, so the texture is fetched every frame;
                         // during cooldown this relies on it having been fetched earlier.
                         if (!_CircleTextureSet) {

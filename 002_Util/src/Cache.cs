@@ -15,7 +15,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Storage;
 
 namespace Util
 {
@@ -576,7 +575,8 @@ namespace Util
             Pause,
             LoadMap,
             LoadMapCell,
-            Store
+            Store,
+            EndOfMap
         }
         #endregion
     }

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using World;
 using Util;
-using Util.Cache;
 using Util.Classes;
 using Util.Helpers;
 using Screen=Util.Cache.Screen;
@@ -186,8 +185,8 @@ namespace Levels
         {
             try
             {
-                Avatar.SetPreviousState();
-                NPC.CurrentState = PublicEnums.NPCState.Attack;
+                Cache.Avatar.SetPreviousState();
+                NPC.CurrentState = PublicEnums.NPCState.Attacking;
             }
 
             catch(Exception e)
@@ -897,11 +896,11 @@ namespace Levels
                     }
                 }
 
-                Avatar.CurrentPosition = new Vector2(touchedPortal.AvatarPosInNextMapCell[0],
+                Cache.Avatar.CurrentPosition = new Vector2(touchedPortal.AvatarPosInNextMapCell[0],
                                                      touchedPortal.AvatarPosInNextMapCell[1]);
                 // Takes the avatar state from the first placement entry of the new cell, so every
                 // cell needs at least one placement.
-                Avatar.CurrentState = CurrentMap.CurrentMapCell.AvatarPlacement[0].AvatarState;
+                Cache.Avatar.CurrentState = CurrentMap.CurrentMapCell.AvatarPlacement[0].AvatarState;
 
                 // Clearing NPCsSet and the NPC list lets the cell be populated again. Pathfinding
                 // nodes are rebuilt after the new content is loaded.

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Util.Classes;
 using Util.Helpers;
 using World.Classes;
-using Microsoft.Xna.Framework.Input;
 using Characters;
 using System.Xml.Serialization;
 using World;
@@ -313,7 +312,7 @@ namespace Levels
                                 {
                                     result = false;
 
-                                    if (CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.Dangerous)
+                                    if (CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.StaticHarm)
                                     {
                                         // Only dangerous obstacles whose ID contains "landmine" in
                                         // any case fire their step event.
@@ -328,7 +327,7 @@ namespace Levels
                                                     // Only the first EventOnAvatarStep event is raised.
                                                     // The touched placement goes in as its first
                                                     // parameter, so Parameters must not be empty.
-                                                    if (obstacle.Events[counterEvents].EventType == Util.Helpers.PublicEnums.EventType.EventOnAvatarStep)
+                                                    if (obstacle.Events[counterEvents].EventType == Util.Helpers.PublicEnums.EventType.onLandmineStepped)
                                                     {
                                                         obstacle.Events[counterEvents].Parameters[0].Parameter = CurrentMapCell.Obstacles[counter];
 
@@ -352,12 +351,12 @@ namespace Levels
                                     // restore it.
                                     if (CurrentMapCell.Obstacles[counter].IsWater == true)
                                     {
-                                        if (Cache.Avatar.Position != Util.Helpers.PublicEnums.AvatarPosition.Swimming)
+                                        if (Cache.Avatar.Position != Util.Helpers.PublicEnums.AvatarPosition.Dive)
                                         {
                                             Cache.Avatar.SetPreviousState();
                                         }
 
-                                        Cache.Avatar.SetState(Util.Helpers.PublicEnums.AvatarPosition.Swimming);
+                                        Cache.Avatar.SetState(Util.Helpers.PublicEnums.AvatarPosition.Dive);
 
                                         // Remembers which water the avatar entered; only leaving
                                         // that same obstacle ends swimming.
@@ -373,7 +372,7 @@ namespace Levels
 
                                 if (CurrentMapCell.Obstacles[counter].IsWater == true)
                                 {
-                                    if (Cache.Avatar.Position == Util.Helpers.PublicEnums.AvatarPosition.Swimming)
+                                    if (Cache.Avatar.Position == Util.Helpers.PublicEnums.AvatarPosition.Dive)
                                     {
                                         if (WorldManager.WaterObstacle != null)
                                         {
@@ -465,7 +464,7 @@ namespace Levels
                         {
                             //we are checking only big and medium type obstacles here as others will not cause problems
 
-                            if (CurrentMapCell.Obstacles[counter].Walkable == false && (CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.BigRegular || CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.MediumDiagonal))
+                            if (CurrentMapCell.Obstacles[counter].Walkable == false && (CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.StaticNoHarm || CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.StaticNoHarmInteractive))
                             {
                                 //check to see whether the avatar is on a obstacle
                                 var obstacleData = new int[] { (int)CurrentMapCell.Obstacles[counter].Position.X, (int)CurrentMapCell.Obstacles[counter].Position.Y, CurrentMapCell.Obstacles[counter].Dimensions[0], CurrentMapCell.Obstacles[counter].Dimensions[1] };

@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework.Media;
 using Util;
 using World;
 using Util.Classes;
-using Level.Requirements;
 using Microsoft.Xna.Framework.Audio;
 using Util.Helpers;
 using World.Classes;

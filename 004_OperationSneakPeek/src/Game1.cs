@@ -7,10 +7,11 @@ namespace OperationSneakPeek
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
     using Microsoft.Xna.Framework.Input.Touch;
-    using OperationSneakPeek.Util;
-    using OperationSneakPeek.Util.Classes;
-    using OperationSneakPeek.Util.Helpers;
-    using OperationSneakPeek.World;
+    using Util;
+    using Util.Classes;
+    using Util.Helpers;
+    using World;
+    using MessageBox = Util.MessageBox;
 
     /// <summary>
     /// Main game class
@@ -117,8 +118,8 @@ namespace OperationSneakPeek
             {
                 // PreviousScreen is what the ERROR screen's OK button switches back to, so it
                 // needs a value before any error.
-                Cache.CurrentScreen = Cache.Screen.SPLASH_SCREEN;
-                Cache.PreviousScreen = Cache.Screen.CITY_LEVEL;
+                Cache.CurrentScreen = Cache.Screen.SplashScreen1;
+                Cache.PreviousScreen = Cache.Screen.Game;
                 ////inits and globals
                 WorldManager.ActionIconHighlighted = false;
                 // The countdown starts at 10 minutes 34 seconds.
@@ -213,10 +214,10 @@ namespace OperationSneakPeek
                     // Back only acts during PLAY. It pauses, drops the pending gesture and
                     // returns, skipping the rest of the frame including base.Update. On other
                     // screens the Back button is ignored here.
-                    if (Cache.CurrentScreen == Cache.Screen.PLAY)
+                    if (Cache.CurrentScreen == Cache.Screen.Game)
                     {
                         WorldManager.PauseON = true;
-                        Cache.SetCurrentScreen(Cache.Screen.PAUSE);
+                        Cache.SetCurrentScreen(Cache.Screen.Pause);
                         this.gesture = default(GestureSample);
                         return;
                     }
@@ -243,7 +244,7 @@ namespace OperationSneakPeek
 
                 switch (Cache.CurrentScreen)
                 {
-                    case Cache.Screen.PLAY:
+                    case Cache.Screen.Game:
                     // PLAY does nothing until an avatar exists; the return also skips base.Update
                     // for this frame.
                     if (Cache.Avatar == null)
@@ -296,7 +297,7 @@ namespace OperationSneakPeek
                                 {
                                     WorldManager.ClearGameWorld();
                                     WorldManager.LoadGameConfig();
-                                    Cache.SetCurrentScreen(Cache.Screen.MAIN_MENU);
+                                    Cache.SetCurrentScreen(Cache.Screen.Menu);
                                 }
 
                                 return;
@@ -664,9 +665,9 @@ namespace OperationSneakPeek
                     ////clean gesture - reset to initial state, get ready for next gesture detection
                     this.gesture = default(GestureSample);
                     break;
-                    case Cache.Screen.ENDGAME:
+                    case Cache.Screen.EndOfMap:
                     break;
-                    case Cache.Screen.SPLASH_SCREEN:
+                    case Cache.Screen.SplashScreen1:
                     // LoadGameConfig runs on every splash frame, about 90 times over the 3 s at 30
                     // fps.
                     WorldManager.LoadGameConfig();
@@ -682,15 +683,15 @@ namespace OperationSneakPeek
                         // later return to this screen switches to the menu on its next frame.
                         if (gameTime.TotalGameTime.TotalMilliseconds - this._SplashScreenTimeStart >= 3000)
                         {
-                            Cache.SetCurrentScreen(Cache.Screen.MAIN_MENU);
+                            Cache.SetCurrentScreen(Cache.Screen.Menu);
                         }
                     }
 
                     break;
-                    case Cache.Screen.LOADING_MAP:
+                    case Cache.Screen.LoadMap:
                     Screens.LoadingMap.LoadMap();
                     break;
-                    case Cache.Screen.MAP_SELECTOR:
+                    case Cache.Screen.MapSelector:
                     // Clearing first means a gesture left from an earlier frame is not acted on
                     // when the queue is empty; only the last queued gesture is kept.
                     this.gesture = default(GestureSample);
@@ -711,7 +712,7 @@ namespace OperationSneakPeek
                     }
 
                     break;
-                    case Cache.Screen.LEVEL_SELECTOR:
+                    case Cache.Screen.LevelSelector:
                     this.gesture = default(GestureSample);
                     while (TouchPanel.IsGestureAvailable)
                     {
@@ -725,13 +726,13 @@ namespace OperationSneakPeek
                         this.tapPos = this.gesture.Position;
                         if (Screens.LevelSelector.IsLevelChosen(this.tapPos))
                         {
-                            Cache.SetCurrentScreen(Cache.Screen.PLAY);
+                            Cache.SetCurrentScreen(Cache.Screen.Game);
                             Screens.LevelSelector.Items = null;
                         }
                     }
 
                     break;
-                    case Cache.Screen.MAIN_MENU:
+                    case Cache.Screen.Menu:
                     this.gesture = default(GestureSample);
                     while (TouchPanel.IsGestureAvailable)
                     {
@@ -745,13 +746,13 @@ namespace OperationSneakPeek
                         this.tapPos = this.gesture.Position;
                         if ((this.tapPos.X >= X_START_POS_OFFSET && this.tapPos.X <= X_END_POS_OFFSET) && (this.tapPos.Y >= PLAY_OPTION_AREA_Y_START_POS && this.tapPos.Y <= PLAY_OPTION_AREA_Y_END_POS))
                         {
-                            Cache.SetCurrentScreen(Cache.Screen.MAP_SELECTOR);
+                            Cache.SetCurrentScreen(Cache.Screen.MapSelector);
                             return;
                         }
                         else
                         if ((this.tapPos.X >= X_START_POS_OFFSET && this.tapPos.X <= X_END_POS_OFFSET) && (this.tapPos.Y >= SETTINGS_OPTION_AREA_Y_START_POS && this.tapPos.Y <= SETTINGS_OPTION_AREA_Y_END_POS))
                         {
-                            Cache.SetCurrentScreen(Cache.Screen.STORE);
+                            Cache.SetCurrentScreen(Cache.Screen.Store);
                             return;
                         }
                         else
@@ -764,7 +765,7 @@ namespace OperationSneakPeek
                     }
 
                     break;
-                    case Cache.Screen.ERROR:
+                    case Cache.Screen.Error:
                         this.gesture = default(GestureSample);
                         this.tapPos = Vector2.Zero;
                         while (TouchPanel.IsGestureAvailable)
@@ -791,7 +792,7 @@ namespace OperationSneakPeek
                         }
 
                         break;
-                    case Cache.Screen.GAMEOVER:
+                    case Cache.Screen.GameOver:
                     this.gesture = default(GestureSample);
                     this.tapPos = Vector2.Zero;
                     while (TouchPanel.IsGestureAvailable)
@@ -810,11 +811,11 @@ namespace OperationSneakPeek
                         Cache.Avatar = null;
                         WorldManager.ClearGameWorld();
                         WorldManager.LoadGameConfig();
-                        Cache.SetCurrentScreen(Cache.Screen.MAIN_MENU);
+                        Cache.SetCurrentScreen(Cache.Screen.Menu);
                     }
 
                     break;
-                    case Cache.Screen.PAUSE:
+                    case Cache.Screen.Pause:
                     this.gesture = default(GestureSample);
                     this.tapPos = Vector2.Zero;
                     while (TouchPanel.IsGestureAvailable)
@@ -833,7 +834,7 @@ namespace OperationSneakPeek
                     }
 
                     break;
-                    case Cache.Screen.STORE:
+                    case Cache.Screen.Store:
                     this.gesture = default(GestureSample);
                     while (TouchPanel.IsGestureAvailable)
                     {
@@ -880,7 +881,7 @@ namespace OperationSneakPeek
 
                 switch (Cache.CurrentScreen)
                 {
-                    case Cache.Screen.PLAY:
+                    case Cache.Screen.Game:
                     this.GraphicsDevice.Clear(Color.SkyBlue);
                     // Layers draw in call order, later ones on top: level, letters, move pattern,
                     // bombs, scanner overlays, NPCs, breath bars, markers, avatar, inventory,
@@ -946,7 +947,7 @@ namespace OperationSneakPeek
 
                             // Breath bars show only underwater. Otherwise the breath state is
                             // reset each frame, so each dive starts a fresh timer.
-                            if (Cache.Avatar.Position == PublicEnums.AvatarPosition.Underwater)
+                            if (Cache.Avatar.Position == PublicEnums.AvatarPosition.Dive)
                             {
                                 ////avatar is underwater
                                 World.WorldManager.SetBreathingBars();
@@ -1067,18 +1068,18 @@ namespace OperationSneakPeek
                     MessageBox.Draw();
 
                     break;
-                    case Cache.Screen.SPLASH_SCREEN:
+                    case Cache.Screen.SplashScreen1:
                     Screens.SplashScreen1.Draw();
                     break;
-                    case Cache.Screen.MAP_SELECTOR:
+                    case Cache.Screen.MapSelector:
                     Screens.MapSelector.Draw();
                     break;
 
-                    case Cache.Screen.LEVEL_SELECTOR:
+                    case Cache.Screen.LevelSelector:
                     Screens.LevelSelector.Draw();
                     break;
 
-                    case Cache.Screen.MAIN_MENU:
+                    case Cache.Screen.Menu:
                     this.GraphicsDevice.Clear(Color.White);
                     Screens.MainMenu.DrawMainMenu();
 
@@ -1088,27 +1089,24 @@ namespace OperationSneakPeek
                     }
 
                     break;
-                    case Cache.Screen.ERROR:
+                    case Cache.Screen.Error:
                         this.GraphicsDevice.Clear(Color.Purple);
                         ErrorLogging.ShowError();
                         break;
-                    case Cache.Screen.MENU:
-                    this.GraphicsDevice.Clear(Color.Green);
-                    break;
-                    case Cache.Screen.GAMEOVER:
+                    case Cache.Screen.GameOver:
                     this.GraphicsDevice.Clear(Color.Black);
                     Cache.Draw(Cache.GetTexture("gameOver").Text2D, new Rectangle(0, 0, this.GraphicsDevice.Viewport.Width, this.GraphicsDevice.Viewport.Height), Color.White);
                     break;
-                    case Cache.Screen.PAUSE:
+                    case Cache.Screen.Pause:
                     this.GraphicsDevice.Clear(Color.Black);
                     Screens.Pause.Draw();
                     Cache.GetFont("default").DrawString(this.tapPos.X + "/" + this.tapPos.Y, new Vector2(0, 15), 0f, Color.Red);
                     break;
-                    case Cache.Screen.LOADING_MAP:
+                    case Cache.Screen.LoadMap:
                     this.GraphicsDevice.Clear(Color.Black);
                     Screens.LoadingMap.Draw();
                     break;
-                    case Cache.Screen.STORE:
+                    case Cache.Screen.Store:
                     this.GraphicsDevice.Clear(Color.Black);
                     Screens.Store.Draw();
                     Cache.GetFont("default").DrawString(this.tapPos.X + "/" + this.tapPos.Y, new Vector2(0, 15), 0f, Color.Red);

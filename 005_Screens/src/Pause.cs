@@ -48,7 +48,7 @@ namespace Screens
                     // menu.
                     Cache.Avatar = null;
                     WorldManager.ClearGameWorld();
-                    Cache.SetCurrentScreen(Cache.Screen.MainMenu);
+                    Cache.SetCurrentScreen(Cache.Screen.Menu);
                 }
 
                            

@@ -35,7 +35,7 @@ namespace Screens
                 if (tap[0] > 10 && tap[0] < 343 &&
                     tap[1] > 436 && tap[1] < 459)
                 {
-                    Cache.SetCurrentScreen(Cache.Screen.MainMenu);
+                    Cache.SetCurrentScreen(Cache.Screen.Menu);
                 }
 
                 //AQUIRE

@@ -875,7 +875,7 @@ namespace World
                     // middle-row slot with the upper-row slot above it.
                     switch (WorldManager.BombInstanceBeingDefused.Shuffle.Turns[i].Moves[ShuffleMoveNumber].MoveType)
                     {
-                        case Util.Helpers.PublicEnums.WireShuffleType.OneAsixA:
+                        case Util.Helpers.PublicEnums.WireShuffleType.FourFive:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -909,7 +909,7 @@ namespace World
                                             // frames and a snap.
                                             if (_WireBOriginalPosition.X > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -944,7 +944,7 @@ namespace World
                                             // and snaps to A's recorded start.
                                             if (_WireAOriginalPosition.X < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -958,7 +958,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.TwoAsixA:
+                        case Util.Helpers.PublicEnums.WireShuffleType.FiveSix:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -980,7 +980,7 @@ namespace World
                                         {
                                             if (_WireBOriginalPosition.X > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1010,7 +1010,7 @@ namespace World
                                         {
                                             if (_WireAOriginalPosition.X < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1024,7 +1024,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.ThreeAsixA:
+                        case Util.Helpers.PublicEnums.WireShuffleType.sixSeven:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -1046,7 +1046,7 @@ namespace World
                                         {
                                             if (_WireBOriginalPosition.X > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1076,7 +1076,7 @@ namespace World
                                         {
                                             if (_WireAOriginalPosition.X < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1090,7 +1090,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.FourAsixA:
+                        case Util.Helpers.PublicEnums.WireShuffleType.sevenEight:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -1112,7 +1112,7 @@ namespace World
                                         {
                                             if (_WireBOriginalPosition.X > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1142,7 +1142,7 @@ namespace World
                                         {
                                             if (_WireAOriginalPosition.X < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1156,7 +1156,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.OneAsixB:
+                        case Util.Helpers.PublicEnums.WireShuffleType.oneOne:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -1181,7 +1181,7 @@ namespace World
                                             // its partner.
                                             if (_WireBOriginalPosition.Y < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1213,7 +1213,7 @@ namespace World
                                             // reaches the middle-row slot.
                                             if (_WireAOriginalPosition.Y > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1227,7 +1227,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.TwoAsixB:
+                        case Util.Helpers.PublicEnums.WireShuffleType.twoTwo:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -1249,7 +1249,7 @@ namespace World
                                         {
                                             if (_WireBOriginalPosition.Y < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1280,7 +1280,7 @@ namespace World
                                         {
                                             if (_WireAOriginalPosition.Y > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1294,7 +1294,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.ThreeAsixB:
+                        case Util.Helpers.PublicEnums.WireShuffleType.threeThree:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -1316,7 +1316,7 @@ namespace World
                                         {
                                             if (_WireBOriginalPosition.Y < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1346,7 +1346,7 @@ namespace World
                                         {
                                             if (_WireAOriginalPosition.Y > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.Y += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1360,7 +1360,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.FiveAsixA:
+                        case Util.Helpers.PublicEnums.WireShuffleType.oneTwo:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -1385,7 +1385,7 @@ namespace World
                                         {
                                             if (_WireBOriginalPosition.X > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1415,7 +1415,7 @@ namespace World
                                         {
                                             if (_WireAOriginalPosition.X < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1428,7 +1428,7 @@ namespace World
                                 }
                             }
                             break;
-                        case Util.Helpers.PublicEnums.WireShuffleType.SixAsixA:
+                        case Util.Helpers.PublicEnums.WireShuffleType.TwoThree:
                             //loop through the wires
                             for (int j = 0; j < WorldManager.BombInstanceBeingDefused.Wires.Count; j++)
                             {
@@ -1450,7 +1450,7 @@ namespace World
                                         {
                                             if (_WireBOriginalPosition.X > WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X += (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -1480,7 +1480,7 @@ namespace World
                                         {
                                             if (_WireAOriginalPosition.X < WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X)
                                             {
-                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
+                                                WorldManager.BombInstanceBeingDefused.Wires[j].CurrentPosition.X -= (float)WorldManager.BombInstanceBeingDefused.Shuffle.ShuffleSpeed;
                                             }
                                             else
                                             {
@@ -2154,7 +2154,7 @@ namespace World
                 }
 
                 //award player for a successful defusing
-                WorldManager.AwardPoints(Util.Helpers.PublicEnums.AcheivementType.BombDefusing, pointsForBomb, .001f);
+                WorldManager.AwardPoints(Util.Helpers.PublicEnums.AcheivementType.BombDefused, pointsForBomb, .001f);
 
                 // This is saved straight away so the defused state survives leaving the map.
                 Levels.LevelManager.CurrentMap.BombDefused = true;
@@ -2204,9 +2204,9 @@ namespace World
                     {
                         for (int i = 0; i < WorldManager.BombInstanceBeingDefused.Events.Count; i++)
                         {
-                            if (WorldManager.BombInstanceBeingDefused.Events[i].EventType == Util.Helpers.PublicEnums.EventType.RiseFromAboveC)
+                            if (WorldManager.BombInstanceBeingDefused.Events[i].EventType == Util.Helpers.PublicEnums.EventType.onDefuseFailed)
                             {
-                                Levels.EventHandler.RaiseEvent(WorldManager.BombInstanceBeingDefused.Events[i]);
+                                World.EventHandler.RaiseEvent(WorldManager.BombInstanceBeingDefused.Events[i]);
                                 return;
                             }
                         }

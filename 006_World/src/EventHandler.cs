@@ -21,7 +21,7 @@ namespace World
             {
                 switch (Event.EventType)
                 {
-                    case PublicEnums.EventType.Character:
+                    case PublicEnums.EventType.onAvatarSpotted:
                         //{ (NPC, "CallBackup"), (NPC, "KillAvatar"), (NPC, "BeatAvatar") },
                         switch (Event.Method)
                         {
@@ -34,7 +34,7 @@ namespace World
                                 break;
                         }
                         break;
-                    case PublicEnums.EventType.Bomb:
+                    case PublicEnums.EventType.onDefuseFailed:
                         //{ (), ("DefuseFailed") }
                         switch (Event.Method)
                         {
@@ -47,7 +47,7 @@ namespace World
                                 break;
                         }
                         break;
-                    case PublicEnums.EventType.Item:
+                    case PublicEnums.EventType.OnInteraction:
                         //{ (ObstacleToDraw, Item) ("InteractWithItem"), }
                         switch (Event.Method)
                         {
@@ -56,7 +56,7 @@ namespace World
                                 break;
                         }
                         break;
-                    case PublicEnums.EventType.Trigger:
+                    case PublicEnums.EventType.onLandmineStepped:
                         {
                             switch (Event.Method)
                             {
@@ -72,7 +72,7 @@ namespace World
                             }
                         }
                         break;
-                    case PublicEnums.EventType.Award:
+                    case PublicEnums.EventType.onItemCollected:
                         switch (Event.Method)
                         {
                             case "AddItemToInventory": 
@@ -94,7 +94,7 @@ namespace World
                                 break;
                         }
                         break;
-                    case PublicEnums.EventType.Misc:
+                    case PublicEnums.EventType.onItemUsed:
                         //(Items, "ThrowItem"), 
                         switch (Event.Method)
                         {
@@ -104,7 +104,7 @@ namespace World
                                 // The direction is reset before ThrowItem, and
                                 // ThrowDirectionChosen is cleared, so each throw starts with no
                                 // direction.
-                                item.ThrowDirection = PublicEnums.ItemMoveDirection.unknown;
+                                item.ThrowDirection = PublicEnums.ItemMoveDirection.None;
                                 item.ThrowItem();
                                 break;
                         }

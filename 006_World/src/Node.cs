@@ -95,8 +95,8 @@ namespace World
 				DeadEndMaker = false;
 				Processed = false;
 				HasLetter = false;
-				NodeType = PublicEnums.NodeType.worldNode;
-				DirectionAgainstParent = PublicEnums.Direction.none;
+				NodeType = PublicEnums.NodeType.Node;
+				DirectionAgainstParent = PublicEnums.Direction.None;
 				Warmth = PublicEnums.NodeWarmth.VeryCold;
 			}
 			catch (Exception ex)
@@ -118,7 +118,7 @@ namespace World
 				IsEndPoint = false;
 				IsStartNode = false;
 				IsAdjacentToCurrent = false;
-				DirectionAgainstParent = PublicEnums.Direction.none;
+				DirectionAgainstParent = PublicEnums.Direction.None;
 				PathID = -1;
 				IsPartOfPath = false;
 				DeadEndMaker = false;
@@ -150,14 +150,14 @@ namespace World
 						}
 					}
 				}
-				return PublicEnums.MarkerType.none;
+				return PublicEnums.MarkerType.None;
 			}
 			catch (Exception ex)
 			{
 				// On any error, such as no current map or cell, the result is none, the same as a
 				// node without a marker.
 				Util.ErrorLogging.LogError(ex);
-				return PublicEnums.MarkerType.none;
+				return PublicEnums.MarkerType.None;
 			}
 		}
 

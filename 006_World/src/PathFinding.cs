@@ -130,7 +130,7 @@ namespace World
                     for (int j = 0; j < NumOfNodesHor; j++)
                     {
                         node = new Node();
-                        node.NodeType = PublicEnums.NodeType.Normal;
+                        node.NodeType = PublicEnums.NodeType.Node;
                         node.ID = j;
                         node.Row = i;
                         // Column and row are joined as text, so column 12 row 3 gives "123".
@@ -138,7 +138,7 @@ namespace World
                         node.Rectangle = new Rectangle(currentNodeXPosition, currentNodeYPosition, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight);
 
                         // Determine if node is walkable
-                        if (LevelManager.CurrentMap.IsFreeToGoSimulation(node.Rectangle.X, node.Rectangle.Y, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight))
+                        if (LevelManager.CurrentMap.IsFreeToGoSimulation(new int[] { node.Rectangle.X, node.Rectangle.Y, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight }))
                         {
                             node.IsWalkable = true;
                         }
@@ -186,7 +186,7 @@ namespace World
                     for (int j = 0; j < NumOfNodesHor; j++)
                     {
                         node = new Node();
-                        node.NodeType = PublicEnums.NodeType.Normal;
+                        node.NodeType = PublicEnums.NodeType.Node;
                         node.ID = j;
                         node.Row = i;
                         node.UniqueID = j + "" + i;
@@ -194,7 +194,7 @@ namespace World
                         node.Rectangle = new Rectangle(currentNodeXPosition, currentNodeYPosition, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight);
 
                         // Determine if node is walkable
-                        if (LevelManager.CurrentMap.IsFreeToGoSimulation(node.Rectangle.X, node.Rectangle.Y, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight))
+                        if (LevelManager.CurrentMap.IsFreeToGoSimulation(new int[] { node.Rectangle.X, node.Rectangle.Y, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight }))
                         {
                             node.IsWalkable = true;
                         }
@@ -228,7 +228,7 @@ namespace World
             {
                 for (int i = 0; i < WorldManager.Nodes.Count; i++)
                 {
-                    if (LevelManager.CurrentMap.IsFreeToGoSimulation(WorldManager.Nodes[i].Rectangle.X, WorldManager.Nodes[i].Rectangle.Y, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight))
+                    if (LevelManager.CurrentMap.IsFreeToGoSimulation(new int[] { WorldManager.Nodes[i].Rectangle.X, WorldManager.Nodes[i].Rectangle.Y, WorldManager.WorldConfig.NodeWidth, WorldManager.WorldConfig.NodeHeight }))
                     {
                         WorldManager.Nodes[i].IsWalkable = true;
                     }
@@ -798,12 +798,12 @@ namespace World
 
                 #endregion
 
-                return PublicEnums.Direction.Stand;
+                return PublicEnums.Direction.None;
             }
             catch (Exception ex)
             {
                 ErrorLogging.LogError(ex);
-                return PublicEnums.Direction.Stand;
+                return PublicEnums.Direction.None;
             }
         }
 
@@ -1224,10 +1224,10 @@ namespace World
             {
                 GRAtio = 10;
 
-                if (adjacentNode.DirectionAgainstParent == PublicEnums.Direction.LeftUp ||
-                    adjacentNode.DirectionAgainstParent == PublicEnums.Direction.UpRight ||
-                    adjacentNode.DirectionAgainstParent == PublicEnums.Direction.RightDown ||
-                    adjacentNode.DirectionAgainstParent == PublicEnums.Direction.DownLeft)
+                if (adjacentNode.DirectionAgainstParent == PublicEnums.Direction.DiagonalLeftUp ||
+                    adjacentNode.DirectionAgainstParent == PublicEnums.Direction.DiagonalRightUp ||
+                    adjacentNode.DirectionAgainstParent == PublicEnums.Direction.DiagonalRightDown ||
+                    adjacentNode.DirectionAgainstParent == PublicEnums.Direction.DiagonalLeftDown)
                 {
                     adjacentNode.G = parent.G + GDiagonalRatio;
                 }
@@ -1445,7 +1445,7 @@ namespace World
                     {
                         switch (Cache.Avatar.CurrentState)
                         {
-                            case Avatar.States.RIGHTWALKING:
+                            case Avatar.States.GoRight1:
                                 // Moving right, the right edge belongs to a tile when X < Right ≤
                                 // X+Width, so an edge exactly on a border belongs to the left
                                 // tile.
@@ -1460,7 +1460,7 @@ namespace World
                                     return n;
                                 }
                                 break;
-                            case Avatar.States.LEFTWALKING:
+                            case Avatar.States.GoLeft1:
                                 // Moving left, the left edge uses X ≤ Left < X+Width, so an edge
                                 // on a border belongs to the right tile.
                                 if (avatarRect.Left >= n.Rectangle.X && avatarRect.Left < n.Rectangle.X + n.Rectangle.Width && n.Rectangle.Y == avatarRect.Y)
@@ -1474,7 +1474,7 @@ namespace World
                                     return n;
                                 }
                                 break;
-                            case Avatar.States.UPWALKING:
+                            case Avatar.States.GoUp1:
                                 if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
                                 {
                                     return n;
@@ -1486,7 +1486,7 @@ namespace World
                                     return n;
                                 }
                                 break;
-                            case Avatar.States.DOWNWALKING:
+                            case Avatar.States.GoDown1:
                                 if (avatarRect.Bottom <= n.Rectangle.Y + n.Rectangle.Height && avatarRect.Bottom > n.Rectangle.Y && n.Rectangle.X == avatarRect.X)
                                 {
                                     return n;
@@ -1525,7 +1525,7 @@ namespace World
                     {
                         switch (Cache.Avatar.CurrentState)
                         {
-                            case Avatar.States.RIGHTWALKING:
+                            case Avatar.States.GoRight1:
                                 if (avatarRect.Right > n.Rectangle.X && avatarRect.Right <= n.Rectangle.X + n.Rectangle.Width && n.Rectangle.Y == avatarRect.Y)
                                 {
                                     return new int[2] { n.ID, n.Row };
@@ -1537,7 +1537,7 @@ namespace World
                                     return new int[2] { n.ID, n.Row };
                                 }
                                 break;
-                            case Avatar.States.LEFTWALKING:
+                            case Avatar.States.GoLeft1:
                                 if (avatarRect.Left >= n.Rectangle.X && avatarRect.Left < n.Rectangle.X + n.Rectangle.Width && n.Rectangle.Y == avatarRect.Y)
                                 {
                                     return new int[2] { n.ID, n.Row };
@@ -1549,7 +1549,7 @@ namespace World
                                     return new int[2] { n.ID, n.Row };
                                 }
                                 break;
-                            case Avatar.States.UPWALKING:
+                            case Avatar.States.GoUp1:
                                 if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
                                 {
                                     return new int[2] { n.ID, n.Row };
@@ -1561,7 +1561,7 @@ namespace World
                                     return new int[2] { n.ID, n.Row }; ;
                                 }
                                 break;
-                            case Avatar.States.DOWNWALKING:
+                            case Avatar.States.GoDown1:
                                 if (avatarRect.Bottom <= n.Rectangle.Y + n.Rectangle.Height && avatarRect.Bottom > n.Rectangle.Y && n.Rectangle.X == avatarRect.X)
                                 {
                                     return new int[2] { n.ID, n.Row };
@@ -1622,7 +1622,7 @@ namespace World
                 Rectangle avatarRect = new Rectangle((int)Cache.Avatar.CurrentPosition.X, (int)Cache.Avatar.CurrentPosition.Y, Cache.Avatar.Width, Cache.Avatar.Height);
                 switch (Cache.Avatar.CurrentState)
                 {
-                    case Avatar.States.RIGHTWALKING:
+                    case Avatar.States.GoRight1:
                         if (avatarRect.Right > n.Rectangle.X && avatarRect.Right <= n.Rectangle.X + n.Rectangle.Width)
                         {
                             return true;
@@ -1634,7 +1634,7 @@ namespace World
                             return true;
                         }
                         break;
-                    case Avatar.States.LEFTWALKING:
+                    case Avatar.States.GoLeft1:
                         if (avatarRect.Left >= n.Rectangle.X && avatarRect.Left < n.Rectangle.X + n.Rectangle.Width)
                         {
                             return true;
@@ -1646,7 +1646,7 @@ namespace World
                             return true;
                         }
                         break;
-                    case Avatar.States.UPWALKING:
+                    case Avatar.States.GoUp1:
                         if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y)
                         {
                             return true;
@@ -1658,7 +1658,7 @@ namespace World
                             return true;
                         }
                         break;
-                    case Avatar.States.DOWNWALKING:
+                    case Avatar.States.GoDown1:
                         if (avatarRect.Bottom >= n.Rectangle.Y + n.Rectangle.Height && avatarRect.Bottom < n.Rectangle.Y)
                         {
                             return true;

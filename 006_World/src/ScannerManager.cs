@@ -20,6 +20,21 @@ namespace World
     public static class ScannerManager
     {
         /// <summary>
+        /// Scanner difficulty settings, compared with WorldConfig.ScannerDifficulty; each level admits one more neighbour.
+        /// </summary>
+        public enum ScannerDifficultyLevels
+        {
+            Easy = 1,
+            VeryEasy = 2,
+            Medium = 3,
+            Hard = 4,
+            VeryHard = 5,
+            Impossible = 6,
+            Expert = 7,
+            Nightmare = 8
+        }
+
+        /// <summary>
         /// True while the player is picking tiles around the avatar. StartScanning clears it, and
         /// so does ExitChooseNodesMode.
         /// </summary>
@@ -716,14 +731,14 @@ namespace World
                 }
                 else
                 {
-                    return PublicEnums.NodeWarmth.Normal;
+                    return PublicEnums.NodeWarmth.None;
                 }
 
             }
             catch (Exception e)
             {
                 ErrorLogging.LogError(e);
-                return PublicEnums.NodeWarmth.Normal;
+                return PublicEnums.NodeWarmth.None;
             }
             return nodeWarmth; 
         }
@@ -912,7 +927,7 @@ namespace World
                     {
                         if (scanner.Rectangle.X == bomb.Position.X && scanner.Rectangle.Y == bomb.Position.Y && bomb.Trackable)
                         {
-                            scanner.NodeType = PublicEnums.NodeType.BombNode;
+                            scanner.NodeType = PublicEnums.NodeType.Bomb;
                             scanner.BombToDrawInstance = bomb;
                             return;
                         }
@@ -963,7 +978,7 @@ namespace World
                             {
                                 if (scanner.Rectangle.X == letter.Pos[0] && scanner.Rectangle.Y == letter.Pos[1])
                                 {
-                                    scanner.NodeType = PublicEnums.NodeType.LetterNode;
+                                    scanner.NodeType = PublicEnums.NodeType.Letter;
                                     scanner.LetterInstnace = letter;
                                     return;
                                 }
@@ -1020,7 +1035,7 @@ namespace World
                         node.DrawPhase1 = false;
                         Phase1DoneForCurrentID = false;
                         TakeAwayEnergy();
-                        if (node.NodeType == PublicEnums.NodeType.BombNode)
+                        if (node.NodeType == PublicEnums.NodeType.Bomb)
                         {
                             CurrentNodeHasBomb = true;
                             BombToDrawInstance = node.BombToDrawInstance;
@@ -1028,7 +1043,7 @@ namespace World
                             // from BombToDrawInstance only.
                             node.BombToDrawInstance = null;
                         }
-                        else if (node.NodeType == PublicEnums.NodeType.LetterNode)
+                        else if (node.NodeType == PublicEnums.NodeType.Letter)
                         {
                             CurrentNodeHasLetter = true;
                             LetterInstance = node.LetterInstnace;
@@ -1431,7 +1446,7 @@ namespace World
                 {
                     foreach (var node in ScannerNodes)
                     {
-                        if (node.ScannerID == CurrentScannedNodeID && node.NodeType == PublicEnums.NodeType.BombNode)
+                        if (node.ScannerID == CurrentScannedNodeID && node.NodeType == PublicEnums.NodeType.Bomb)
                         {
                             BombToDrawInstance.IsHidden = false;
                             UncoverBombAnimationInProgress = true;
@@ -1498,7 +1513,7 @@ namespace World
 
                                     LevelManager.CurrentMap.BombFound = true;
                                     StorageManager.SaveBombStateForTheMap();
-                                    WorldManager.AwardPoints(PublicEnums.AcheivementType.ScannerFoundBomb, 1000, 0.001f);
+                                    WorldManager.AwardPoints(PublicEnums.AcheivementType.BombFound, 1000, 0.001f);
                                     break;
                             }
                         }
@@ -1522,7 +1537,7 @@ namespace World
                 {
                     foreach (var node in ScannerNodes)
                     {
-                        if (node.ScannerID == CurrentScannedNodeID && node.NodeType == PublicEnums.NodeType.LetterNode)
+                        if (node.ScannerID == CurrentScannedNodeID && node.NodeType == PublicEnums.NodeType.Letter)
                         {
                             LetterInstance.Draw();
                             UncoverLetterAnimationInProgress = true;
@@ -1592,11 +1607,11 @@ namespace World
                                     if (LevelManager.CurrentMap.LettersFound == LevelManager.CurrentMap.ChosenSecretWord.Letters.Count)
                                     {
                                         LevelManager.CurrentMap.ChosenSecretWord.Solved = true;
-                                        WorldManager.AwardPoints(PublicEnums.AcheivementType.ScannerSolveWord, LevelManager.CurrentMap.PointsForFindingAllLetters, 0.001f);
+                                        WorldManager.AwardPoints(PublicEnums.AcheivementType.AllLettersFound, LevelManager.CurrentMap.PointsForFindingAllLetters, 0.001f);
                                     }
                                     else
                                     {
-                                        WorldManager.AwardPoints(PublicEnums.AcheivementType.ScannerFoundOneLetter, LevelManager.CurrentMap.PointsForFiding1Letter, 0.001f);
+                                        WorldManager.AwardPoints(PublicEnums.AcheivementType.LetterFound, LevelManager.CurrentMap.PointsForFiding1Letter, 0.001f);
                                     }
                                     StorageManager.SaveWordStateForTheMap();
                                     LetterInstance = null;

@@ -204,27 +204,27 @@ namespace World
 
                 // With NONE the animation still runs, but no caption is set and nothing is saved.
                 // The caption and points text keep whatever an earlier award left there.
-                if (achievementType != PublicEnums.AcheivementType.NONE)
+                if (achievementType != PublicEnums.AcheivementType.None)
                 {
                     switch (achievementType)
                     {
-                        case PublicEnums.AcheivementType.Stealthy:
+                        case PublicEnums.AcheivementType.AvatarHidden:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Well Hidden!";
                             break;
-                        case PublicEnums.AcheivementType.DisarmedBomb:
+                        case PublicEnums.AcheivementType.BombDefused:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Bomb Defused!";
                             break;
-                        case PublicEnums.AcheivementType.FoundBomb:
+                        case PublicEnums.AcheivementType.BombFound:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Bomb Found!";
                             break;
-                        case PublicEnums.AcheivementType.FoundLetter:
+                        case PublicEnums.AcheivementType.LetterFound:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Letter Found!";
                             break;
-                        case PublicEnums.AcheivementType.FoundAllLetters:
+                        case PublicEnums.AcheivementType.AllLettersFound:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "All letters found!";
                             break;
@@ -269,27 +269,27 @@ namespace World
                 WorldManager.PointsBeforeAwarding = LevelManager.CurrentMap.Points;
                 WorldManager.AwardingColor = new int[] { 127, 0, 55, 255 };  //max 255
 
-                if (achievementType != PublicEnums.AcheivementType.NONE)
+                if (achievementType != PublicEnums.AcheivementType.None)
                 {
                     switch (achievementType)
                     {
-                        case PublicEnums.AcheivementType.Stealthy:
+                        case PublicEnums.AcheivementType.AvatarHidden:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Well Hidden!";
                             break;
-                        case PublicEnums.AcheivementType.DisarmedBomb:
+                        case PublicEnums.AcheivementType.BombDefused:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Bomb Defused!";
                             break;
-                        case PublicEnums.AcheivementType.FoundBomb:
+                        case PublicEnums.AcheivementType.BombFound:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Bomb Found!";
                             break;
-                        case PublicEnums.AcheivementType.FoundLetter:
+                        case PublicEnums.AcheivementType.LetterFound:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "Letter Found!";
                             break;
-                        case PublicEnums.AcheivementType.FoundAllLetters:
+                        case PublicEnums.AcheivementType.AllLettersFound:
                             WorldManager.AcheivementPoints = "+ " + points.ToString() + " Points!";
                             WorldManager.AcheivementInfo = "All letters found!";
                             break;
@@ -369,7 +369,7 @@ namespace World
                     {
                         // Every node is reset to VERYCOLD first, so the check below always passes
                         // and each node's warmth is recomputed from scratch on every call.
-                        Nodes[x].Warmth = PublicEnums.NodeWarmth.VERYCOLD;
+                        Nodes[x].Warmth = PublicEnums.NodeWarmth.VeryCold;
 
                         // Bomb coordinates are only looked up when the cell has trackable bombs.
                         // Otherwise bombNodeCoord stays null and only the letter branch below may
@@ -380,7 +380,7 @@ namespace World
                         // against it.
                         letterNodeCoord = ScannerManager.GetClosestLetterNode();
 
-                        if (Nodes[x].Warmth == PublicEnums.NodeWarmth.VERYCOLD)
+                        if (Nodes[x].Warmth == PublicEnums.NodeWarmth.VeryCold)
                         {
                             if (LevelManager.CurrentMap.CurrentMapCell.HasAnyTrackableBombs)
                             {
@@ -547,7 +547,7 @@ namespace World
                     //
                     // Main Menu screen
                     //
-                    case Cache.Screen.MAINMENU:
+                    case Cache.Screen.Menu:
                         {
                             return true;
                         }
@@ -555,7 +555,7 @@ namespace World
                     //
                     // Game Play screen
                     //
-                    case Cache.Screen.GAMEPLAY:
+                    case Cache.Screen.Game:
                         {
                             // The avatar is created and placed at the cell's first start point
                             // only when none exists. Moving between cells keeps the current avatar
@@ -614,7 +614,7 @@ namespace World
                     //
                     // Map Selector
                     //
-                    case Cache.Screen.MAPSELECTOR:
+                    case Cache.Screen.MapSelector:
                         {
                             // Clearing the current cell means the next gameplay load starts from
                             // the cell chosen in the level selector.
@@ -629,7 +629,7 @@ namespace World
                     //
                     // Level Selector
                     //
-                    case Cache.Screen.LEVELSELECTOR:
+                    case Cache.Screen.LevelSelector:
                         {
                             // The map must be loaded before its cells.
                             LevelManager.LoadMap();
@@ -641,7 +641,7 @@ namespace World
                     //
                     // Game Over
                     //
-                    case Cache.Screen.GAMEOVER:
+                    case Cache.Screen.GameOver:
                         {
 
                             return true;
@@ -650,7 +650,7 @@ namespace World
                     //
                     // End of Map
                     //
-                    case Cache.Screen.ENDOFMAP:
+                    case Cache.Screen.EndOfMap:
                         {
 
                             return true;
@@ -659,13 +659,13 @@ namespace World
                     //
                     // Resume Game
                     //
-                    case Cache.Screen.RESUMEGAME:
+                    case Cache.Screen.ResumedGame:
                         {
                             // Resuming switches straight back to gameplay. The false return tells
                             // the caller no new data load is needed.
                             PauseON = false;
                             Cache.PreviousScreen = Cache.CurrentScreen;
-                            Cache.CurrentScreen = Cache.Screen.GAMEPLAY;
+                            Cache.CurrentScreen = Cache.Screen.Game;
                             return false;
                         }
 
@@ -705,7 +705,7 @@ namespace World
                     //
                     // Main Menu screen
                     //
-                    case Cache.Screen.MAINMENU:
+                    case Cache.Screen.Menu:
                         {
                             Cache.AddTexture(Cache.ContManager.Load<Texture2D>("Screens\\OperationSneakPeekMenu"), "MainMenuScreen");
                             break;
@@ -714,7 +714,7 @@ namespace World
                     //
                     // Game Play
                     //
-                    case Cache.Screen.GAMEPLAY:
+                    case Cache.Screen.Game:
                         {
                             // This does nothing when globals already exist, which the check above
                             // guarantees here.
@@ -820,7 +820,7 @@ namespace World
                     //
                     // Map Selector
                     //
-                    case Cache.Screen.MAPSELECTOR:
+                    case Cache.Screen.MapSelector:
                         {
                             // Each map icon is keyed "<MapID>_MapIcon". For example, a map with ID
                             // M1 loads Maps\M1\Icon\MapIcon.
@@ -839,7 +839,7 @@ namespace World
                     //
                     // Level Selector
                     //
-                    case Cache.Screen.LEVELSELECTOR:
+                    case Cache.Screen.LevelSelector:
                         {
                             //
                             // Map Cell Icons are bulk loaded from the Icons Folder 
@@ -866,7 +866,7 @@ namespace World
                     //
                     // Loading Screen
                     //
-                    case Cache.Screen.LOADINGSCREEN:
+                    case Cache.Screen.LoadMap:
                         {
                             Cache.AddTexture(Cache.ContManager.Load<Texture2D>("Screens\\LoadingScreen\\loadingScreen"), "LoadingScreen");
 
@@ -877,7 +877,7 @@ namespace World
                     //
                     // Pause Screen
                     //
-                    case Cache.Screen.PAUSESCREEN:
+                    case Cache.Screen.Pause:
                         {
                             Cache.AddTexture(Cache.ContManager.Load<Texture2D>("Screens\\PauseScreen"), "PauseScreen");
                             break;
@@ -886,7 +886,7 @@ namespace World
                     //
                     // End of Map
                     //
-                    case Cache.Screen.ENDOFMAP:
+                    case Cache.Screen.EndOfMap:
                         {
                             break;
                         }
@@ -894,7 +894,7 @@ namespace World
                     //
                     // The Store
                     //
-                    case Cache.Screen.STORE:
+                    case Cache.Screen.Store:
                         {
                             Cache.AddTexture(Cache.ContManager.Load<Texture2D>("Screens\\StoreMockup"), "StoreMockup");
                             break;
@@ -1168,7 +1168,7 @@ namespace World
                 // The explosion frame is drawn once, and the 8 ms sleep blocks the game thread so
                 // that frame stays up briefly before the screen switches to game over.
                 Thread.Sleep(8);
-                Cache.SetCurrentScreen(Cache.Screen.GAMEOVER);
+                Cache.SetCurrentScreen(Cache.Screen.GameOver);
             }
             catch (Exception ex)
             {
@@ -1663,7 +1663,7 @@ namespace World
 
                     NPCToDistract = null;
 
-                    ThrownItem.ThrowDirection = PublicEnums.ItemMoveDirection.Unknown;
+                    ThrownItem.ThrowDirection = PublicEnums.ItemMoveDirection.None;
                     ThrownItem = null;
 
                     Cache.Avatar.DisposeThrowArrows();

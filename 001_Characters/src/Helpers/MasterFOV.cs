@@ -25,7 +25,7 @@ namespace Characters.Helpers
             {
                 // Reset first so a Direction with no matching case, including null, leaves Unknown
                 // rather than the value from an earlier call.
-                FOVDirection = PublicEnums.FieldOfViewDirection.Unknown;
+                FOVDirection = PublicEnums.FieldOfViewDirection.None;
                 // Matching is exact and case-sensitive; "right" or "Right " falls through to
                 // Unknown. The "Cross" names map to the diagonal values.
                 switch (Direction)
@@ -37,16 +37,16 @@ namespace Characters.Helpers
                         FOVDirection = PublicEnums.FieldOfViewDirection.Left;
                         break;
                     case "CrossUpRight":
-                        FOVDirection = PublicEnums.FieldOfViewDirection.UpRight;
+                        FOVDirection = PublicEnums.FieldOfViewDirection.CrossUpRight;
                         break;
                     case "CrossUpLeft":
-                        FOVDirection = PublicEnums.FieldOfViewDirection.UpLeft;
+                        FOVDirection = PublicEnums.FieldOfViewDirection.CrossUpLeft;
                         break;
                     case "CrossDownRight":
-                        FOVDirection = PublicEnums.FieldOfViewDirection.DownRight;
+                        FOVDirection = PublicEnums.FieldOfViewDirection.CrossDownRight;
                         break;
                     case "CrossDownLeft":
-                        FOVDirection = PublicEnums.FieldOfViewDirection.DownLeft;
+                        FOVDirection = PublicEnums.FieldOfViewDirection.CrossDownLeft;
                         break;
                     case "Up":
                         FOVDirection = PublicEnums.FieldOfViewDirection.Up;
@@ -61,7 +61,7 @@ namespace Characters.Helpers
                 // Any exception is logged and the direction falls back to Unknown instead of
                 // propagating.
                 ErrorLogging.LogError(ex);
-                FOVDirection = PublicEnums.FieldOfViewDirection.Unknown;
+                FOVDirection = PublicEnums.FieldOfViewDirection.None;
             }
         }
     }

@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Characters;
-using Characters.NPCs;
-using Characters.Helpers.Players;
-using Characters.Helpers.Weapons;
 using Util;
 using Util.Helpers;
 using Levels;
-using Levels.Helpers;
-using World.Helpers;
 
 namespace Characters.Helpers
 {
@@ -61,28 +56,28 @@ namespace Characters.Helpers
                 switch (MoveDirectionString)
                 {
                     case "Right":
-                        MoveDirection = PublicEnums.NPCMoveDirection.Right;
+                        MoveDirection = PublicEnums.NPCMoveDirection.right;
                         break;
                     case "Left":
-                        MoveDirection = PublicEnums.NPCMoveDirection.Left;
+                        MoveDirection = PublicEnums.NPCMoveDirection.left;
                         break;
                     case "Up":
-                        MoveDirection = PublicEnums.NPCMoveDirection.Up;
+                        MoveDirection = PublicEnums.NPCMoveDirection.up;
                         break;
                     case "Down":
-                        MoveDirection = PublicEnums.NPCMoveDirection.Down;
+                        MoveDirection = PublicEnums.NPCMoveDirection.down;
                         break;
                     case "CrossDownRight":
-                        MoveDirection = PublicEnums.NPCMoveDirection.CrossDownRight;
+                        MoveDirection = PublicEnums.NPCMoveDirection.crossDownRight;
                         break;
                     case "CrossDownLeft":
-                        MoveDirection = PublicEnums.NPCMoveDirection.CrossDownLeft;
+                        MoveDirection = PublicEnums.NPCMoveDirection.crossDownLeft;
                         break;
                     case "CrossUpRight":
                         MoveDirection = PublicEnums.NPCMoveDirection.CrossUpRight;
                         break;
                     case "CrossUpLeft":
-                        MoveDirection = PublicEnums.NPCMoveDirection.CrossUpLeft;
+                        MoveDirection = PublicEnums.NPCMoveDirection.crossUpLeft;
                         break;
                     case "None":
                         MoveDirection = PublicEnums.NPCMoveDirection.None;

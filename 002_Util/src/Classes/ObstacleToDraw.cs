@@ -2,7 +2,6 @@ using System;
 using Util.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Util.Bugs;
 
 
 namespace Util.Classes

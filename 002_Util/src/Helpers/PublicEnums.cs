@@ -39,7 +39,8 @@ namespace Util.Helpers
             Stand,
             Crouch,
             Lay,
-            Dive
+            Dive,
+            Climb
         }
 
         public enum CollisionDirection

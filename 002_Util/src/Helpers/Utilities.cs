@@ -4,9 +4,6 @@ using System.Linq;
 using Util.Classes;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using Util.Bugs;
-using Util.Content;
-using Util.Enum;
 
 namespace Util.Helpers
 {

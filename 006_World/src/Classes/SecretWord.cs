@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using MessageBox = Util.MessageBox;
 using Microsoft.Xna.Framework.Media;
 using Levels;
 using Screens;
