@@ -64,6 +64,33 @@ namespace OperationSneakPeek.Tests
             this.Step(3);
         }
 
+        /// <summary>
+        /// Ends whatever is played and returns to the menu, as the last message box of a map does.
+        /// </summary>
+        public void ToMenu()
+        {
+            Util.MessageBox.ShowMessageBox = false;
+            Util.MessageBox.IsLastMessageBox = false;
+            World.WorldManager.PauseON = false;
+            World.WorldManager.ClearGameWorld();
+            World.WorldManager.LoadGameConfig();
+            Cache.SetCurrentScreen(Cache.Screen.Menu);
+            this.Step(2);
+        }
+
+        /// <summary>
+        /// From the menu, taps Play and the map tile at x, then waits for play and its first message box.
+        /// </summary>
+        public void PlayMap(int x)
+        {
+            this.ToMenu();
+            this.Tap(100, 200);
+            Assert.Equal(Cache.Screen.MapSelector, Cache.CurrentScreen);
+            this.Tap(x, 125);
+            Assert.True(this.StepUntil(() => Util.MessageBox.ShowMessageBox, 60));
+            Assert.Equal(Cache.Screen.Game, Cache.CurrentScreen);
+        }
+
         public void Dispose()
         {
             this.Game.Dispose();

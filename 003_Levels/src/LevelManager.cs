@@ -409,8 +409,7 @@ namespace Levels
         }
 
         /// <summary>
-        /// Loads the chosen map from config. The loop stops at the first map whose ChosenMap is
-        /// false, so the chosen map must come before every unchosen one in WorldConfig.Maps.
+        /// Loads the chosen map from config. Maps whose ChosenMap is false are skipped.
         /// </summary>
         public static void LoadMap()
         {
@@ -420,7 +419,7 @@ namespace Levels
             {
                 foreach (MapInfo m in WorldManager.WorldConfig.Maps)
                 {
-                    if (!m.ChosenMap) break;
+                    if (!m.ChosenMap) continue;
 
                     tms = TitleContainer.OpenStream(m.Path);
                     XMLParser.LoadXML(tms);

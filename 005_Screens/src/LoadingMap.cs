@@ -37,7 +37,7 @@ namespace Screens
                 LevelManager.LoadMap();
                 LevelManager.LoadMapCells();
                 LevelManager.CurrentMap.CurrentMapCell = LevelManager.CurrentMap.MapCells[0];
-                Cache.SetCurrentScreen(Cache.Screen.MapSelector);
+                Cache.SetCurrentScreen(Cache.Screen.Game);
                 // Clears the tile list so the next map list is rebuilt. MapSelector.Draw needs a
                 // new list assigned before it adds to it.
                 MapSelector.MapSelectorItems = null;
