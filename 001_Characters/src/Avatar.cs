@@ -2033,7 +2033,7 @@ namespace Characters
                         case States.GoRight1:
                             Cache.Draw
                                 (
-                                    Cache.GetTexture("charGoRight1").Text2D,
+                                    Cache.GetTexture("avatarHurt1").Text2D,
                                     new Rectangle((int)CurrentPosition.X, (int)CurrentPosition.Y, Width, Height),
                                     Color.White
                                 );

@@ -358,6 +358,8 @@ namespace Levels
 
                                         Cache.Avatar.SetState(Util.Helpers.PublicEnums.AvatarPosition.Dive);
 
+                                        Cache.Avatar.DetermineAndSetWalkDirection();
+
                                         // Remembers which water the avatar entered; only leaving
                                         // that same obstacle ends swimming.
                                         WorldManager.WaterObstacle = CurrentMapCell.Obstacles[counter].ObstacleID;

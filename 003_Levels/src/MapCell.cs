@@ -268,11 +268,9 @@ namespace Levels
                     {
                         /*make the help reactangle*/
                         Obstacle mother = LevelManager.GetObstacleByName(Obstacles[i].ObstacleID);
-                        // The help rectangle starts 40 px above and left of the obstacle but is
-                        // only 40 px larger than it, so its right and bottom edges line up with
-                        // the obstacle's own edges; for a 100x80 obstacle at (200,300) it spans
-                        // (160,260) to (300,380).
-                        Obstacles[i].HelpRectangle = new Rectangle((int)Obstacles[i].Position.X - 40, (int)Obstacles[i].Position.Y - 40, mother.Width + 40, mother.Height + 40);
+                        // The help rectangle reaches 40 px beyond the obstacle on every side; for
+                        // a 100x80 obstacle at (200,300) it spans (160,260) to (340,420).
+                        Obstacles[i].HelpRectangle = new Rectangle((int)Obstacles[i].Position.X - 40, (int)Obstacles[i].Position.Y - 40, mother.Width + 80, mother.Height + 80);
                         ObstacleToolIcon obs = new ObstacleToolIcon();
                         obs.IsActive = false;
                         obs.MatherObstaclePos = Obstacles[i].Position;

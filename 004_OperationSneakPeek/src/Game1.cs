@@ -314,9 +314,9 @@ namespace OperationSneakPeek
                             {
                                 for (int i = 0; i < Levels.LevelManager.CurrentMap.CurrentMapCell.NPCs.Count; i++)
                                 {
-                                    // Without heat, only NPCs with HeatDrawn move. With heat
-                                    // active, every NPC gets distraction control before it moves.
-                                    if (!WorldManager.IsHeatActive)
+                                    // With heat active, only the attacking NPC (HeatDrawn) moves.
+                                    // Without heat, every NPC gets distraction control before it moves.
+                                    if (WorldManager.IsHeatActive)
                                     {
                                         if (Levels.LevelManager.CurrentMap.CurrentMapCell.NPCs[i].HeatDrawn)
                                         {

@@ -1475,13 +1475,13 @@ namespace World
                                 }
                                 break;
                             case Avatar.States.GoUp1:
-                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
+                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Height && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
                                 {
                                     return n;
                                 }
                                 break;
                             case Avatar.States.UPRUNNING:
-                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
+                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Height && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
                                 {
                                     return n;
                                 }
@@ -1550,13 +1550,13 @@ namespace World
                                 }
                                 break;
                             case Avatar.States.GoUp1:
-                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
+                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Height && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
                                 {
                                     return new int[2] { n.ID, n.Row };
                                 }
                                 break;
                             case Avatar.States.UPRUNNING:
-                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
+                                if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Height && avatarRect.Top >= n.Rectangle.Y && avatarRect.X == n.Rectangle.X)
                                 {
                                     return new int[2] { n.ID, n.Row }; ;
                                 }
@@ -1647,7 +1647,7 @@ namespace World
                         }
                         break;
                     case Avatar.States.GoUp1:
-                        if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Width && avatarRect.Top >= n.Rectangle.Y)
+                        if (avatarRect.Top < n.Rectangle.Y + n.Rectangle.Height && avatarRect.Top >= n.Rectangle.Y)
                         {
                             return true;
                         }

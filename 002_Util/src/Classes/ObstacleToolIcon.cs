@@ -88,9 +88,9 @@ namespace Util.Classes
                 {
                     return false;
                 }
-                // Bounds are inclusive on both edges, so a tap at exactly Position + 40 still
-                // counts as a hit.
-                if (tapPos.X >= this.Position.X && tapPos.X <= this.Position.X + 40 && tapPos.Y >= this.Position.Y && tapPos.Y <= this.Position.Y + 40)
+                // Only an active icon reacts. Bounds are inclusive on both edges, so a tap at
+                // exactly Position + 40 still counts as a hit.
+                if (this.IsActive && tapPos.X >= this.Position.X && tapPos.X <= this.Position.X + 40 && tapPos.Y >= this.Position.Y && tapPos.Y <= this.Position.Y + 40)
                 {
                     // Set before the lookup so that the icon is marked used even when a later step
                     // throws and the catch returns false.
