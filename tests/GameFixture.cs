@@ -61,7 +61,38 @@ namespace OperationSneakPeek.Tests
             PhoneTouchPanel.Feed(_TouchId, TouchLocationState.Pressed, new Vector2(x, y));
             this.Step(2);
             PhoneTouchPanel.Feed(_TouchId, TouchLocationState.Released, new Vector2(x, y));
+            this.Step(12);
+        }
+
+        public void DoubleTap(int x, int y)
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                _TouchId++;
+                PhoneTouchPanel.Feed(_TouchId, TouchLocationState.Pressed, new Vector2(x, y));
+                this.Step(1);
+                PhoneTouchPanel.Feed(_TouchId, TouchLocationState.Released, new Vector2(x, y));
+                this.Step(1);
+            }
+
             this.Step(3);
+        }
+
+        /// <summary>
+        /// Plays the first map past its message box, with the avatar standing at x, y.
+        /// </summary>
+        public void PlayFirstMapAt(int x, int y)
+        {
+            this.PlayMap(105);
+            this.Tap(400, 240);
+            Assert.False(Util.MessageBox.ShowMessageBox);
+            this.PlaceAvatar(x, y);
+        }
+
+        public void PlaceAvatar(int x, int y)
+        {
+            Cache.Avatar.CurrentPosition = new Vector2(x, y);
+            Cache.Avatar.FuturePosition = Cache.Avatar.CurrentPosition;
         }
 
         /// <summary>
