@@ -103,6 +103,8 @@ namespace OperationSneakPeek.Tests
             Util.MessageBox.ShowMessageBox = false;
             Util.MessageBox.IsLastMessageBox = false;
             World.WorldManager.PauseON = false;
+            World.WorldManager.IsDefusingBomb = false;
+            World.MapScanner.IsShown = false;
             World.WorldManager.ClearGameWorld();
             World.WorldManager.LoadGameConfig();
             Cache.SetCurrentScreen(Cache.Screen.Menu);

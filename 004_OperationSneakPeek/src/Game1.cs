@@ -269,7 +269,7 @@ namespace OperationSneakPeek
                     {
                         this.gesture = TouchPanel.ReadGesture();
                         this.tapPos = this.gesture.Position;
-                        if (this.gesture.GestureType == GestureType.Tap && !(ScannerManager.ChoosingNodes || MapScanner.IsShown))
+                        if (this.gesture.GestureType == GestureType.Tap && !(ScannerManager.ChoosingNodes || MapScanner.IsShown) && !WorldManager.IsDefusingBomb)
                         {
                             WorldManager.IsAvatarDefusingBomb(new Vector2(tapPos.X, tapPos.Y));
                         }
@@ -333,20 +333,17 @@ namespace OperationSneakPeek
                         }
 
                         // Raw touch state is read separately from the gesture queue to time long
-                        // presses. Every location that is not Released, including the frame of the
-                        // press itself, calls EndScanningProcess. A finger resting on the screen
-                        // therefore ends scanning on every frame until it lifts.
+                        // presses. A held touch scans; lifting it ends the scanning process.
                         TouchCollection touch = TouchPanel.GetState();
                         foreach (TouchLocation location in touch)
                         {
                             if (location.State == TouchLocationState.Pressed)
                                 this._SavedTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
-                            if (location.State == TouchLocationState.Released)
+                            if (location.State != TouchLocationState.Released)
                             {
-                                // A hold counts only when the release comes more than 1000 ms
-                                // after the press; shorter presses fall through with no scan
-                                // action. Resetting _SavedTime after acting makes the next hold be
-                                // measured from now.
+                                // A hold counts only after 1000 ms; shorter presses fall through
+                                // with no scan action. Resetting _SavedTime after acting makes the
+                                // next scan step be measured from now.
                                 if ((Cache.GameTime.TotalGameTime.TotalMilliseconds - this._SavedTime) > 1000)
                                 {
                                     //// if scanning in progress continue
@@ -358,14 +355,14 @@ namespace OperationSneakPeek
                                     else
                                     {
                                         //// initiate the scan
-                                        if (!ScannerManager.StartScanning(this.tapPos))
+                                        if (!ScannerManager.StartScanning(location.Position))
                                         {
                                             ScannerManager.EndScanningProcess();
                                             this._SavedTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                                         }
                                     }
 
-                                    // Only the first qualifying release is handled per frame.
+                                    // Only the first qualifying touch is handled per frame.
                                     break;
                                 }
                             }

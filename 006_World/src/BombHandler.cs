@@ -2158,6 +2158,14 @@ namespace World
 
                 // This is saved straight away so the defused state survives leaving the map.
                 Levels.LevelManager.CurrentMap.BombDefused = true;
+                foreach (var bomb in Levels.LevelManager.CurrentMap.CurrentMapCell.Bombs)
+                {
+                    if (bomb.BombID == WorldManager.BombBeingDefused)
+                    {
+                        bomb.Defused = true;
+                    }
+                }
+
                 StorageManager.SaveBombStateForTheMap();
 
                 BombPass = false;

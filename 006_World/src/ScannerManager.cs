@@ -1509,6 +1509,7 @@ namespace World
                                     UncoverBombAnimationTime = -1;
                                     UncoverBombAnimationFrame = -1;
                                     UncoverBombAnimationInProgress = false;
+                                    BombToDrawInstance.Found = true;
                                     BombToDrawInstance = null;
 
                                     LevelManager.CurrentMap.BombFound = true;
