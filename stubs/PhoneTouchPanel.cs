@@ -18,7 +18,7 @@ namespace Stubs
 
         private static readonly MethodInfo AddEvent = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2), typeof(bool) }, null);
 
-        private IntPtr _BackJoystick;
+        private static IntPtr _BackJoystick;
 
         private bool _Pressed;
 
@@ -36,7 +36,7 @@ namespace Stubs
             int index = SDL_JoystickAttachVirtual(1, 6, 15, 0);
             if (index >= 0)
             {
-                this._BackJoystick = SDL_JoystickOpen(index);
+                _BackJoystick = SDL_JoystickOpen(index);
             }
 
             base.Initialize();
@@ -63,12 +63,16 @@ namespace Stubs
 
             this._Pressed = down;
             this._LastPosition = position;
-            if (this._BackJoystick != IntPtr.Zero)
-            {
-                SDL_JoystickSetVirtualButton(this._BackJoystick, 4, (byte)(Keyboard.GetState().IsKeyDown(Keys.Escape) ? 1 : 0));
-            }
-
+            SetBack(Keyboard.GetState().IsKeyDown(Keys.Escape));
             base.Update(gameTime);
+        }
+
+        public static void SetBack(bool pressed)
+        {
+            if (_BackJoystick != IntPtr.Zero)
+            {
+                SDL_JoystickSetVirtualButton(_BackJoystick, 4, (byte)(pressed ? 1 : 0));
+            }
         }
 
         public static void Feed(int id, TouchLocationState state, Vector2 position)

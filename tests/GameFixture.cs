@@ -3,6 +3,7 @@
 namespace OperationSneakPeek.Tests
 {
     using System;
+    using System.Reflection;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Input.Touch;
     using Stubs;
@@ -21,7 +22,7 @@ namespace OperationSneakPeek.Tests
         {
             this.Game = new Game1();
             this.Game.Components.Add(new PhoneTouchPanel(this.Game));
-            this.Game.RunOneFrame();
+            this.Step(1);
             this.FirstScreen = Cache.CurrentScreen;
             DateTime start = DateTime.Now;
             this.StepUntil(() => Cache.CurrentScreen != Cache.Screen.SplashScreen1, 200);
@@ -37,10 +38,15 @@ namespace OperationSneakPeek.Tests
 
         public Cache.Screen ScreenAfterSplash { get; private set; }
 
+        /// <summary>
+        /// One pass of the game's run loop: SDL's events, then one frame.
+        /// </summary>
         public void Step(int frames)
         {
             for (int i = 0; i < frames; i++)
             {
+                object platform = typeof(Game).GetField("Platform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Game);
+                platform.GetType().GetMethod("SdlRunLoop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(platform, null);
                 this.Game.RunOneFrame();
             }
         }
@@ -49,7 +55,7 @@ namespace OperationSneakPeek.Tests
         {
             for (int i = 0; i < maxFrames && !condition(); i++)
             {
-                this.Game.RunOneFrame();
+                this.Step(1);
             }
 
             return condition();

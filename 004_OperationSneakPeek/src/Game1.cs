@@ -279,9 +279,9 @@ namespace OperationSneakPeek
                     {
                         // While a message box is up and the world is paused, a tap goes only to
                         // the box. IsLastMessageBox is read before OnOKButtonClicked, so it refers
-                        // to the box that was tapped. Tapping the last one clears the world and
-                        // returns to the main menu. The return skips all other handling for this
-                        // frame.
+                        // to the box that was tapped. A tap that dismisses the last one clears the
+                        // world and returns to the main menu. The return skips all other handling
+                        // for this frame.
                         if (MessageBox.ShowMessageBox && WorldManager.PauseON)
                         {
                             if (this.gesture.GestureType == GestureType.Tap)
@@ -293,7 +293,7 @@ namespace OperationSneakPeek
 
                                 MessageBox.OnOKButtonClicked(tapPos);
                                 this.gesture = default(GestureSample);
-                                if (mapChosen)
+                                if (mapChosen && !MessageBox.ShowMessageBox)
                                 {
                                     WorldManager.ClearGameWorld();
                                     WorldManager.LoadGameConfig();

@@ -36,7 +36,7 @@ namespace Screens
                 if (tap[0] > 230 && tap[0] < 580 &&
                     tap[1] > 114 && tap[1] < 176)
                 {
-                    Cache.SetCurrentScreen(Cache.Screen.Game);
+                    Cache.SetCurrentScreen(Cache.Screen.ResumedGame);
                     
                 }
 
@@ -44,10 +44,11 @@ namespace Screens
                 if (tap[0] > 230 && tap[0] < 580 &&
                         tap[1] > 289 && tap[1] < 352)
                 {
-                    // Quitting drops the avatar and clears the world before going to the main
-                    // menu.
+                    // Quitting drops the avatar, clears the world and reloads the configuration
+                    // before going to the main menu.
                     Cache.Avatar = null;
                     WorldManager.ClearGameWorld();
+                    WorldManager.LoadGameConfig();
                     Cache.SetCurrentScreen(Cache.Screen.Menu);
                 }
 
