@@ -58,15 +58,8 @@ namespace OperationSneakPeek.Tests
         public void TheEndPortalShowsThePointsAndStarsAndOnlyATapInsideTheBoxEndsTheMap()
         {
             this._Game.PlayFirstMapAt(630, 240);
-            this._Game.Tap(750, 270);
-            Assert.True(this._Game.StepUntil(() => LevelManager.CurrentMap.CurrentMapCell.ID == "cell2", 100));
-            this._Game.PlaceAvatar(630, 240);
-            LevelManager.CurrentMap.ChosenSecretWord.Solved = true;
-            LevelManager.CurrentMap.BombDefused = true;
             LevelManager.CurrentMap.Points = 800;
-            this._Game.Tap(750, 270);
-            Assert.True(this._Game.StepUntil(() => MessageBox.ShowMessageBox, 100));
-            string text = string.Join(" ", MessageBox.Lines);
+            string text = this.EndTheFirstMapWithWordSolvedAndBombDefused();
             Assert.Contains("1500", text);
             Assert.Contains("stars: 1", text);
             this._Game.Tap(100, 450);
@@ -75,6 +68,49 @@ namespace OperationSneakPeek.Tests
             this._Game.Tap(400, 240);
             Assert.Equal(Cache.Screen.Menu, Cache.CurrentScreen);
             Assert.False(MessageBox.IsLastMessageBox);
+        }
+
+        /// <summary>
+        /// From the first cell of the first map, crosses to the second and enters its end portal
+        /// with the word solved and the bomb defused; returns the text of the box shown.
+        /// </summary>
+        private string EndTheFirstMapWithWordSolvedAndBombDefused()
+        {
+            this._Game.PlaceAvatar(630, 240);
+            this._Game.Tap(750, 270);
+            Assert.True(this._Game.StepUntil(() => LevelManager.CurrentMap.CurrentMapCell.ID == "cell2", 100));
+            this._Game.PlaceAvatar(630, 240);
+            LevelManager.CurrentMap.ChosenSecretWord.Solved = true;
+            LevelManager.CurrentMap.BombDefused = true;
+            this._Game.Tap(750, 270);
+            Assert.True(this._Game.StepUntil(() => MessageBox.ShowMessageBox, 100));
+            return string.Join(" ", MessageBox.Lines);
+        }
+
+        [Fact]
+        public void PointsStarsAndAwardsOfAMapAreKeptForItsNextVisit()
+        {
+            this._Game.PlayFirstMapAt(630, 240);
+            LevelManager.CurrentMap.Points = 800;
+            this.EndTheFirstMapWithWordSolvedAndBombDefused();
+            this._Game.Tap(400, 240);
+            Assert.Equal(Cache.Screen.Menu, Cache.CurrentScreen);
+            MapInfo first = LevelManager.GetMapInfoByID("map_LosAlbatros");
+            Assert.Equal(1500, first.Points);
+            Assert.Equal(1, first.Stars);
+            Assert.Equal(0, LevelManager.GetMapInfoByID("map_Harbour").Points);
+            Assert.Equal(0, LevelManager.GetMapInfoByID("map_Harbour").Stars);
+
+            this._Game.Tap(100, 200);
+            this._Game.Tap(105, 125);
+            Assert.True(this._Game.StepUntil(() => MessageBox.ShowMessageBox, 60));
+            this._Game.Tap(400, 240);
+            Assert.Equal(1500, LevelManager.CurrentMap.Points);
+            Assert.True(LevelManager.CurrentMap.StarsAwardedForBombDefused);
+            Assert.True(LevelManager.CurrentMap.StarsAwardedForSolvingSecretWord);
+            string text = this.EndTheFirstMapWithWordSolvedAndBombDefused();
+            Assert.DoesNotContain("defusing the bomb", text);
+            Assert.Equal(1700, LevelManager.CurrentMap.Points);
         }
 
         [Fact]

@@ -3,6 +3,7 @@
 namespace OperationSneakPeek.Tests
 {
     using System;
+    using System.IO.IsolatedStorage;
     using System.Reflection;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Input.Touch;
@@ -112,9 +113,24 @@ namespace OperationSneakPeek.Tests
             World.WorldManager.IsDefusingBomb = false;
             World.MapScanner.IsShown = false;
             World.WorldManager.ClearGameWorld();
+            ClearStorage();
             World.WorldManager.LoadGameConfig();
             Cache.SetCurrentScreen(Cache.Screen.Menu);
             this.Step(2);
+        }
+
+        /// <summary>
+        /// Forgets the points and stars kept per map.
+        /// </summary>
+        public static void ClearStorage()
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+            {
+                if (store.FileExists("MapStates.xml"))
+                {
+                    store.DeleteFile("MapStates.xml");
+                }
+            }
         }
 
         /// <summary>

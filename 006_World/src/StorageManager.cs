@@ -1,4 +1,8 @@
 using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Xml.Linq;
 using Characters;
 using Levels;
 using Util;
@@ -7,6 +11,56 @@ namespace World
 {
     public static class StorageManager
     {
+        /// <summary>
+        /// Each map's points, stars and awarded-star flags, kept by map ID in isolated storage.
+        /// </summary>
+        private const string MapStatesFile = "MapStates.xml";
+
+        private static XDocument LoadMapStates()
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+            {
+                if (!store.FileExists(MapStatesFile))
+                {
+                    return new XDocument(new XElement("Maps"));
+                }
+
+                using (IsolatedStorageFileStream stream = store.OpenFile(MapStatesFile, FileMode.Open))
+                {
+                    return XDocument.Load(stream);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The stored state of a map, or an empty one that is added to the document.
+        /// </summary>
+        private static XElement GetMapState(XDocument states, string mapID)
+        {
+            XElement map = states.Root.Elements("Map").FirstOrDefault(m => (string)m.Attribute("ID") == mapID);
+            if (map == null)
+            {
+                map = new XElement("Map", new XAttribute("ID", mapID));
+                states.Root.Add(map);
+            }
+
+            return map;
+        }
+
+        /// <summary>
+        /// Changes the stored state of the map being played (the chosen map's ID) and writes it.
+        /// </summary>
+        private static void SaveCurrentMapState(Action<XElement> change)
+        {
+            XDocument states = LoadMapStates();
+            change(GetMapState(states, WorldManager.WorldConfig.Maps.First(m => m.ChosenMap).ID));
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+            using (IsolatedStorageFileStream stream = store.CreateFile(MapStatesFile))
+            {
+                states.Save(stream);
+            }
+        }
+
         /// <summary>
         /// Save and load methods with empty bodies do nothing; the try blocks only log if that ever
         /// changes.
@@ -56,9 +110,9 @@ namespace World
         }
 
         /// <summary>
-        /// Returns the star count only; nothing is stored. Each threshold check overwrites the
-        /// last, so the result is the highest tier reached, assuming thresholds rise from 1 to 3.
-        /// Points below the 1-star threshold give 0.
+        /// Stores the map's points and star count and returns the stars. Each threshold check
+        /// overwrites the last, so the result is the highest tier reached, assuming thresholds rise
+        /// from 1 to 3. Points below the 1-star threshold give 0.
         /// </summary>
         public static int SavePointsAndStarsForTheMap()
         {
@@ -81,6 +135,11 @@ namespace World
                     awardStars = 3;
                 }
 
+                SaveCurrentMapState(map =>
+                {
+                    map.SetAttributeValue("Points", LevelManager.CurrentMap.Points);
+                    map.SetAttributeValue("Stars", awardStars);
+                });
                 return awardStars;
             }
             catch (Exception err)
@@ -105,6 +164,12 @@ namespace World
         {
             try
             {
+                SaveCurrentMapState(map =>
+                {
+                    map.SetAttributeValue("StarsAwardedForAllLetters", LevelManager.CurrentMap.StarsAwardedForAllLetters);
+                    map.SetAttributeValue("StarsAwardedForBombDefused", LevelManager.CurrentMap.StarsAwardedForBombDefused);
+                    map.SetAttributeValue("StarsAwardedForSolvingSecretWord", LevelManager.CurrentMap.StarsAwardedForSolvingSecretWord);
+                });
             }
             catch (Exception err)
             {
@@ -151,6 +216,10 @@ namespace World
         {
             try
             {
+                XElement map = GetMapState(LoadMapStates(), mapID);
+                LevelManager.CurrentMap.StarsAwardedForAllLetters = (bool?)map.Attribute("StarsAwardedForAllLetters") ?? false;
+                LevelManager.CurrentMap.StarsAwardedForBombDefused = (bool?)map.Attribute("StarsAwardedForBombDefused") ?? false;
+                LevelManager.CurrentMap.StarsAwardedForSolvingSecretWord = (bool?)map.Attribute("StarsAwardedForSolvingSecretWord") ?? false;
             }
             catch (Exception err)
             {
@@ -159,13 +228,13 @@ namespace World
         }
 
         /// <summary>
-        /// Always returns 0 for any map ID, so callers see every map as unstarred.
+        /// Returns the stars stored for the map ID; a map never finished has 0.
         /// </summary>
         public static int LoadStarsForTheMap(string mapID) 
         {
             try
             {
-                return 0;
+                return (int?)GetMapState(LoadMapStates(), mapID).Attribute("Stars") ?? 0;
                 
             }
             catch (Exception err)
@@ -176,13 +245,13 @@ namespace World
         }
 
         /// <summary>
-        /// Always returns 0 points regardless of the map ID.
+        /// Returns the points stored for the map ID; a map never finished has 0.
         /// </summary>
         public static int LoadPointsForTheMap(string mapID)
         {
             try
             {
-                return 0;
+                return (int?)GetMapState(LoadMapStates(), mapID).Attribute("Points") ?? 0;
 
             }
             catch (Exception err)
