@@ -145,16 +145,16 @@ namespace OperationSneakPeek.Tests
             this._Game.Tap(195, 260);
             Assert.True(this._Game.StepUntil(() => WorldManager.Inventory.Any(i => i.ID == "stone") && !Cache.Avatar.IsMoving, 100));
             NPC guard = Cell.NPCs.Single();
-            this._Game.PlaceAvatar(540, 180);
+            this._Game.PlaceAvatar(540, 240);
             Assert.True(this._Game.StepUntil(() => guard.CurrentPosX == 500, 400));
-            this._Game.DoubleTap(555, 210);
+            this._Game.DoubleTap(555, 270);
             Assert.True(WorldManager.IsAvatarActionMenuOpen);
             Vector2 slot = WorldManager.InventorySlots[0].Position;
             this._Game.Tap((int)slot.X + 40, (int)slot.Y + 30);
-            this._Game.Tap(555, 130);
-            this._Game.Tap(guard.CurrentPosX + 15, 125);
+            this._Game.Tap(555, 190);
+            this._Game.Tap(guard.CurrentPosX + 15, 105);
             Assert.True(this._Game.StepUntil(() => guard.IsDistracting, 100));
-            Assert.Equal(PublicEnums.NPCMoveDirection.down, guard.MovePatterns[guard.MovePatternCt].MoveDirection);
+            Assert.False(guard.MovePatterns[guard.MovePatternCt].IsMoving);
         }
     }
 }
