@@ -39,6 +39,11 @@ namespace OperationSneakPeek.Tests
 
         public Cache.Screen ScreenAfterSplash { get; private set; }
 
+        public static Levels.MapCell Cell
+        {
+            get { return Levels.LevelManager.CurrentMap.CurrentMapCell; }
+        }
+
         /// <summary>
         /// One pass of the game's run loop: SDL's events, then one frame.
         /// </summary>

@@ -20,14 +20,9 @@ namespace OperationSneakPeek.Tests
             this._Game = game;
         }
 
-        private static MapCell Cell
-        {
-            get { return LevelManager.CurrentMap.CurrentMapCell; }
-        }
-
         private static ObstacleToDraw Obstacle(string id)
         {
-            return Cell.Obstacles.Single(o => o.ObstacleID == id || o.ObstacleID == id + "Open" || o.ObstacleID == id + "Exploded");
+            return GameFixture.Cell.Obstacles.Single(o => o.ObstacleID == id || o.ObstacleID == id + "Open" || o.ObstacleID == id + "Exploded");
         }
 
         [Fact]
@@ -50,7 +45,7 @@ namespace OperationSneakPeek.Tests
         {
             this._Game.PlayFirstMapAt(630, 240);
             this._Game.Tap(750, 270);
-            Assert.True(this._Game.StepUntil(() => Cell.ID == "cell2", 200));
+            Assert.True(this._Game.StepUntil(() => GameFixture.Cell.ID == "cell2", 200));
             this._Game.Step(3);
             Assert.Equal(new Vector2(60, 240), Cache.Avatar.CurrentPosition);
             Assert.NotEqual(Cache.Screen.Error, Cache.CurrentScreen);
@@ -68,7 +63,7 @@ namespace OperationSneakPeek.Tests
         public void TheGuardPatrolsAndAttacksAnAvatarInItsFieldOfViewUntilItLeaves()
         {
             this._Game.PlayFirstMapAt(690, 120);
-            NPC guard = Cell.NPCs.Single();
+            NPC guard = GameFixture.Cell.NPCs.Single();
             int startX = guard.CurrentPosX;
             this._Game.Step(10);
             Assert.NotEqual(startX, guard.CurrentPosX);
@@ -144,7 +139,7 @@ namespace OperationSneakPeek.Tests
             this._Game.PlayFirstMapAt(150, 240);
             this._Game.Tap(195, 260);
             Assert.True(this._Game.StepUntil(() => WorldManager.Inventory.Any(i => i.ID == "stone") && !Cache.Avatar.IsMoving, 100));
-            NPC guard = Cell.NPCs.Single();
+            NPC guard = GameFixture.Cell.NPCs.Single();
             this._Game.PlaceAvatar(540, 240);
             Assert.True(this._Game.StepUntil(() => guard.CurrentPosX == 500, 400));
             this._Game.DoubleTap(555, 270);

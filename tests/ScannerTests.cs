@@ -23,11 +23,6 @@ namespace OperationSneakPeek.Tests
             this._Game = game;
         }
 
-        private static MapCell Cell
-        {
-            get { return LevelManager.CurrentMap.CurrentMapCell; }
-        }
-
         private void TapCentre(Rectangle rectangle)
         {
             this._Game.Tap(rectangle.Center.X, rectangle.Center.Y);
@@ -66,7 +61,7 @@ namespace OperationSneakPeek.Tests
         {
             this._Game.PlayFirstMapAt(600, 360);
             this.ScanTile(630, 360);
-            BombToDraw bomb = Cell.Bombs.Single();
+            BombToDraw bomb = GameFixture.Cell.Bombs.Single();
             Assert.True(bomb.Found);
             this._Game.Step(60);
             Console.SetIn(new StringReader("spy\n"));
@@ -119,7 +114,7 @@ namespace OperationSneakPeek.Tests
             Assert.True(MapScanner.ShowContextMenu);
             this._Game.Tap(MapScanner.ContextMenuPosition.X + 75, MapScanner.ContextMenuPosition.Y + 90);
             Assert.Equal(green - 1, WorldManager.GreenMarkerCount);
-            Assert.Contains(Cell.MarkersToDraw, m => m.Type == PublicEnums.MarkerType.Green);
+            Assert.Contains(GameFixture.Cell.MarkersToDraw, m => m.Type == PublicEnums.MarkerType.Green);
             this._Game.Tap(105, 270);
             this._Game.Tap(MapScanner.ContextMenuPosition.X + 75, MapScanner.ContextMenuPosition.Bottom - 20);
             Assert.False(MapScanner.IsShown);
