@@ -1327,9 +1327,24 @@ namespace Characters
                                 break;
                         }
                         break;
-                    // Lying down chooses no direction, so CurrentState stays as it was. The flag
-                    // below is still set, so no new choice is tried until the next checkpoint.
                     case PublicEnums.AvatarPosition.Lay:
+                        switch (CurrentMoveCheckpoint.FollowDirection)
+                        {
+                            case MovePatternCheckpoint.Direction.Up:
+                                SetState(States.LayDownUp);
+                                break;
+                            case MovePatternCheckpoint.Direction.Down:
+                                SetState(States.LayDown);
+                                break;
+                            case MovePatternCheckpoint.Direction.Left:
+                                SetState(States.LayDownLeft);
+                                break;
+                            case MovePatternCheckpoint.Direction.Right:
+                                SetState(States.LayDownRight);
+                                break;
+                            default:
+                                break;
+                        }
                         break;
                     case PublicEnums.AvatarPosition.Dive:
                         switch (CurrentMoveCheckpoint.FollowDirection)
@@ -1479,9 +1494,9 @@ namespace Characters
                         }
                         break;
                     case PublicEnums.AvatarPosition.Dive:
-                        // In water this reads the current point's direction. Lying down sets
+                        // In water this also reads the next point's direction. Lying down sets
                         // nothing here.
-                        switch (MovePoints[_CurrentMoveCheckpointIndex].FollowDirection)
+                        switch (MovePoints[_CurrentMoveCheckpointIndex + 1].FollowDirection)
                         {
                             case MovePatternCheckpoint.Direction.Right:
                                 SetState(States.DiveRight);

@@ -632,7 +632,7 @@ namespace Characters {
                             // direction.
                             sector = new DirectionSector(new Rectangle(_DistractionControlRect[0], _DistractionControlRect[1], CurrentPosX - _DistractionControlRect[0], CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.crossUpLeft, "CrossUpLeft", "A1");
                             sectorList.Add(sector);
-                            sector = new DirectionSector(new Rectangle(CurrentPosX, _DistractionControlRect[1], CurrentPosX + Width, CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.up, "Up", "A2");
+                            sector = new DirectionSector(new Rectangle(CurrentPosX, _DistractionControlRect[1], Width, CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.up, "Up", "A2");
                             sectorList.Add(sector);
                             sector = new DirectionSector(new Rectangle(CurrentPosX + Width, _DistractionControlRect[1], (_DistractionControlRect[2] - Width) - (CurrentPosX - _DistractionControlRect[0]), CurrentPosY - _DistractionControlRect[1]), PublicEnums.NPCMoveDirection.CrossUpRight, "CrossUpRight", "A3");
                             sectorList.Add(sector);
