@@ -90,9 +90,8 @@ namespace Util
         {
             try
             {
-                // PreviousScreen is moved forward even when the load fails, so after a failure it
-                // can equal CurrentScreen.
-                PreviousScreen = CurrentScreen;
+                // PreviousScreen is moved forward only when the load succeeds.
+                Screen previousScreen = CurrentScreen;
                 _CurrentScreenToBe = currentScreen;
                 
                 // CurrentScreen only changes when the game data loads. On false, the old screen
@@ -103,6 +102,7 @@ namespace Util
                     WorldManager.LoadContent(_CurrentScreenToBe);
                     
                     //set the current screen now...
+                    PreviousScreen = previousScreen;
                     CurrentScreen = currentScreen;
 
                     //reset
@@ -131,12 +131,10 @@ namespace Util
                 texture.Text2D = textureToAdd;
                 texture.Name = name;
 
-                // Names are compared here with exact case, while GetTexture ignores case. So
-                // "Line" and "line" can both be stored, and a lookup returns whichever was added
-                // first.
+                // Names are compared without case, as GetTexture looks them up.
                 foreach (Util.Classes.Texture item in Textures)
                 {
-                    if (item.Name == name)
+                    if (item.Name.ToLower() == name.ToLower())
                     {
                         IsIn = true;
                         break;
@@ -277,9 +275,8 @@ namespace Util
                 
                 if (rectangle != null)
                 {
-                    // The array must hold at least four values: x, y, width, height. The color
-                    // argument is ignored and white is always used.
-                    spriteBatch.Draw(texture, new Rectangle(rectangle[0], rectangle[1], rectangle[2], rectangle[3]), Color.White);
+                    // The array must hold at least four values: x, y, width, height.
+                    spriteBatch.Draw(texture, new Rectangle(rectangle[0], rectangle[1], rectangle[2], rectangle[3]), color);
                 }
             }
             catch (Exception e)
@@ -338,7 +335,7 @@ namespace Util
                 spriteBatch.Begin(sortMode, blendState);
                 spriteBatch.Tag = true;
 
-                spriteBatch.Draw(texture, rectangle, color);
+                spriteBatch.Draw(texture, rectangle, null, color, 0.0f, Vector2.Zero, effects, 0.0f);
                 spriteBatch.End();
                 
                 spriteBatch.Tag = false;
@@ -536,8 +533,8 @@ namespace Util
         {
             try
             {
-                // This overload ends the caller's open batch and does not set the Tag back. The
-                // Tag stays true even though the batch has been ended.
+                // This overload ends the caller's open batch, as the other helpers do, and
+                // leaves the Tag false once its own batch has ended.
                 if ((bool)spriteBatch.Tag == true)
                 {
                     spriteBatch.End();
@@ -545,8 +542,10 @@ namespace Util
                 
                 spriteBatch.Begin(sortMode, blendState);
 
-                spriteBatch.DrawString(fontFace, text, location, color);
+                spriteBatch.DrawString(fontFace, text, location, color, 0.0f, Vector2.Zero, 1.0f, effects, 0.0f);
                 spriteBatch.End();
+
+                spriteBatch.Tag = false;
             }
             catch (Exception e)
             {

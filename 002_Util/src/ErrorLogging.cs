@@ -127,11 +127,11 @@ namespace Util
                     newline = string.Empty;
 
                     // The stack trace is wrapped in the same way, but its line count has no limit.
-                    if (fontSmall.FontFace.MeasureString(_LoggedException.StackTrace).Length() > (Cache.GraphicsDevice.Viewport.Width - 40))
+                    if (fontSmall.FontFace.MeasureString(_LoggedException.StackTrace ?? string.Empty).Length() > (Cache.GraphicsDevice.Viewport.Width - 40))
                     {
                         int charCt = 1;
 
-                        string tempStr = _LoggedException.StackTrace;
+                        string tempStr = _LoggedException.StackTrace ?? string.Empty;
 
                         while (tempStr.Length > 0)
                         {
@@ -157,7 +157,7 @@ namespace Util
                     }
                     else
                     {
-                        reversedList.Add(_LoggedException.StackTrace);
+                        reversedList.Add(_LoggedException.StackTrace ?? string.Empty);
                     }
 
                     foreach (string line in reversedList)

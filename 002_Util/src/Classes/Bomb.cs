@@ -65,9 +65,8 @@ namespace Util.Classes
                 // ExplosionType stays at its default.
                 this.ExplosionTypeString = null;
                 
-                // Only the first helper entry is copied; an empty list throws here and ends the
-                // conversion early.
-                if (this.ShuffleHelperList != null)
+                // Only the first helper entry is copied; with none, Shuffle stays null.
+                if (this.ShuffleHelperList != null && this.ShuffleHelperList.Count > 0)
                 {
                     this.Shuffle = new BombWireShuffle();
                     this.Shuffle.ShufflePeriod = this.ShuffleHelperList[0].ShufflePeriod;

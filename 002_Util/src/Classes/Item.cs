@@ -158,16 +158,16 @@ namespace Util.Classes
                                 = new Rectangle(
                                     (int)(Cache.Avatar.CurrentPosition.X + Cache.Avatar.Width / 2 - this.Efficiency * 10 / 2),
                                     (int)(Cache.Avatar.CurrentPosition.Y + Cache.Avatar.Height - this.Efficiency * 20),
-                                    (int)this.Efficiency * 10,
-                                    (int)this.Efficiency * 20);
+                                    (int)(this.Efficiency * 10),
+                                    (int)(this.Efficiency * 20));
                             break;
                         case Util.Helpers.PublicEnums.ItemMoveDirection.Down:
                             WorldManager.FieldOfThrowReachRect
                                     = new Rectangle(
                                         (int)(Cache.Avatar.CurrentPosition.X + Cache.Avatar.Width / 2 - this.Efficiency * 10 / 2),
                                         (int)(Cache.Avatar.CurrentPosition.Y),
-                                        (int)this.Efficiency * 10,
-                                        (int)this.Efficiency * 20);
+                                        (int)(this.Efficiency * 10),
+                                        (int)(this.Efficiency * 20));
                             break;
                         case Util.Helpers.PublicEnums.ItemMoveDirection.Left:
                             // The area ends at the avatar's right edge and extends leftward; Right
@@ -176,16 +176,16 @@ namespace Util.Classes
                                     = new Rectangle(
                                                 (int)(Cache.Avatar.CurrentPosition.X + Cache.Avatar.Width - this.Efficiency * 20),
                                                 (int)(Cache.Avatar.CurrentPosition.Y + Cache.Avatar.Height / 2 - this.Efficiency * 10 / 2),
-                                                (int)this.Efficiency * 20,
-                                                (int)this.Efficiency * 10);
+                                                (int)(this.Efficiency * 20),
+                                                (int)(this.Efficiency * 10));
                             break;
                         case Util.Helpers.PublicEnums.ItemMoveDirection.Right:
                             WorldManager.FieldOfThrowReachRect
                                     = new Rectangle(
                                                 (int)(Cache.Avatar.CurrentPosition.X),
                                                 (int)(Cache.Avatar.CurrentPosition.Y + Cache.Avatar.Height / 2 - this.Efficiency * 10 / 2),
-                                                (int)this.Efficiency * 20,
-                                                (int)this.Efficiency * 10);
+                                                (int)(this.Efficiency * 20),
+                                                (int)(this.Efficiency * 10));
                             break;
                     }
 

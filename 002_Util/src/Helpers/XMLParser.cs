@@ -414,9 +414,9 @@ namespace Util.Helpers
         {
             try
             {
-                // As in the other loaders, InteractingItems, Event and Parameter are read from the
-                // whole document, not from this Obstacle element. Every Event receives every
-                // Parameter in the file.
+                // As in the other loaders, InteractingItems and Event are read from the whole
+                // document, not from this Obstacle element. Each Event receives the Parameters
+                // inside it.
                 var obstacles = from query in _XML.Descendants("Obstacle")
                                 select new Util.Classes.Obstacle
                                 {
@@ -444,7 +444,7 @@ namespace Util.Helpers
                                               {
                                                   Method = (String)query2.Element("Method"),
                                                   EventTypeString = (String)query2.Element("Type"),
-                                                  Parameters = (from pQuery in _XML.Descendants("Parameter")
+                                                  Parameters = (from pQuery in query2.Descendants("Parameter")
                                                                 select new EventParameter()
                                                                 {
                                                                     ParameterString = (String)pQuery.Element("Value")
@@ -520,7 +520,7 @@ namespace Util.Helpers
                                          {
                                              Method = (String)query2.Element("Method"),
                                              EventTypeString = (String)query2.Element("Type"),
-                                             Parameters = (from pQuery in _XML.Descendants("Parameter")
+                                             Parameters = (from pQuery in query2.Descendants("Parameter")
                                                            select new EventParameter()
                                                            {
                                                                ParameterString = (String)pQuery.Element("Value")
@@ -567,7 +567,7 @@ namespace Util.Helpers
                                           {
                                               Method = (String)query2.Element("Method"),
                                               EventTypeString = (String)query2.Element("Type"),
-                                              Parameters = (from pQuery in _XML.Descendants("Parameter")
+                                              Parameters = (from pQuery in query2.Descendants("Parameter")
                                                             select new EventParameter()
                                                             {
                                                                 ParameterString = (String)pQuery.Element("Value")
@@ -657,7 +657,7 @@ namespace Util.Helpers
                                         {
                                             Method = (String)query2.Element("Method"),
                                             EventTypeString = (String)query2.Element("Type"),
-                                            Parameters = (from pQuery in _XML.Descendants("Parameter")
+                                            Parameters = (from pQuery in query2.Descendants("Parameter")
                                                           select new EventParameter()
                                                           {
                                                               ParameterString = (String)pQuery.Element("Value")
