@@ -423,6 +423,7 @@ namespace Levels
 
                     tms = TitleContainer.OpenStream(m.Path);
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     // When the parse succeeds, the map is marked current, its wild-password
                     // guesses are reset to the default, saved state is restored for this map ID,
@@ -441,9 +442,8 @@ namespace Levels
                     }
                 }
 
-                // This is reached only when no chosen map produced a parsed map, and it clears the
-                // whole map list.
-                WorldManager.WorldConfig.Maps = null;
+                // This is reached only when no chosen map produced a parsed map: none is current.
+                CurrentMap = null;
             }
 
             catch (Exception e)
@@ -469,6 +469,7 @@ namespace Levels
                 {
                     tms = TitleContainer.OpenStream("Content\\Maps\\" + CurrentMap.Name + "\\Parts\\" + CurrentMap.MapCells[i].ID + ".xml");
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     MapCell tempMapCell = XMLParser.LoadMapCell();
 
@@ -499,6 +500,7 @@ namespace Levels
             {
                tms = TitleContainer.OpenStream("Content\\Obstacles\\XML\\" + obstacleID + ".xml");
                XMLParser.LoadXML(tms);
+               tms.Close();
 
                Obstacle o = XMLParser.LoadObstacle();
 
@@ -583,6 +585,7 @@ namespace Levels
             {
                 tms = TitleContainer.OpenStream("Content\\Items\\XML\\" + itemID + ".xml");
                 XMLParser.LoadXML(tms);
+                tms.Close();
 
                 Item i = XMLParser.LoadItem();
                 
@@ -625,6 +628,7 @@ namespace Levels
             {
                 tms = TitleContainer.OpenStream("Content\\Bombs\\XML\\" + bombID + ".xml");
                 XMLParser.LoadXML(tms);
+                tms.Close();
 
                 Bomb b = XMLParser.LoadBomb();
 
@@ -668,12 +672,16 @@ namespace Levels
                 // the existing templates and only repopulates the cell.
                 if (CurrentMap.NPCs == null || CurrentMap.NPCs.Count == 0)
                 {
+                    if (CurrentMap.NPCs == null)
+                        CurrentMap.NPCs = new List<NPC>();
+
                     if (CurrentMap.NPCInfo != null)
                     {
                         foreach (NPCInfo npc in CurrentMap.NPCInfo)
                         {
                             tms = TitleContainer.OpenStream(npc.Path);
                             XMLParser.LoadXML(tms);
+                            tms.Close();
 
                             // The parse result is added without a null check, so a failed parse
                             // leaves a null template, which _LoadNPCsOfMapCell skips.
@@ -714,6 +722,7 @@ namespace Levels
                 {
                     tms = TitleContainer.OpenStream(m.Path);
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     map = XMLParser.LoadMap();
                     if (map != null)
@@ -729,9 +738,10 @@ namespace Levels
                 {
                     if (!map.IsCurrentMap) break;
 
-                    tms = TitleContainer.OpenStream("Content\\Maps\\map_LosAlbatros\\Parts\\" + map.MapCells[i].ID +
+                    tms = TitleContainer.OpenStream("Content\\Maps\\" + map.Name + "\\Parts\\" + map.MapCells[i].ID +
                                                     ".xml");
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     MapCell tempMapCell = XMLParser.LoadMapCell();
 
@@ -757,6 +767,7 @@ namespace Levels
 
                     tms = TitleContainer.OpenStream("Content\\Obstacles\\XML\\" + map.AvailableObstacles[i].ID + ".xml");
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     Obstacle o = XMLParser.LoadObstacle();
                     if (o != null)
@@ -789,6 +800,7 @@ namespace Levels
 
                     tms = TitleContainer.OpenStream("Content\\Items\\XML\\" + map.AvailableItems[i].Name + ".xml");
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     Item t = XMLParser.LoadItem();
                     if (t != null)
@@ -809,6 +821,7 @@ namespace Levels
 
                     tms = TitleContainer.OpenStream("Content\\Bombs\\XML\\" + map.AvailableBombs[i].Name + ".xml");
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     Bomb b = XMLParser.LoadBomb();
 
@@ -836,6 +849,7 @@ namespace Levels
                 {
                     tms = TitleContainer.OpenStream(npc.Path);
                     XMLParser.LoadXML(tms);
+                    tms.Close();
 
                     map.NPCs.Add(XMLParser.LoadNPC());
                 }

@@ -228,11 +228,10 @@ namespace Levels
                                 }
                             }
 
-                            // This branch has no StarsAwarded check, so each touch of the end
-                            // portal adds PointsForGuessingPassword again.
+                            // The password alone pays once, like the other rewards.
                             if (ChosenSecretWord.Solved && ChosenSecretWord.Word.Length > LettersFound)
                             {
-                                if (!mapOutDialogFired)
+                                if (!mapOutDialogFired && !StarsAwardedForSolvingSecretWord)
                                 {
                                     LevelManager.CurrentMap.Points += PointsForGuessingPassword;
                                     StarsAwardedForSolvingSecretWord = true;
