@@ -408,10 +408,10 @@ namespace OperationSneakPeek
                                                 WorldManager.PauseON = true;
                                                 WorldManager.ElapsedMs1 = Cache.GameTime.ElapsedGameTime.TotalMilliseconds;
                                                 // The even slot is centred, and the odd slot sits
-                                                // one and a third slot widths further left. Example:
+                                                // one and a third slot widths further right. Example:
                                                 // viewport 800x480, slot 90x60: even at (355, 180),
-                                                // odd at (235, 180).
-                                                WorldManager.OddSlotPos = new Vector2((Cache.GraphicsDevice.Viewport.Width / 2) - (WorldManager.WorldConfig.InventorySlotWidth / 2) - (WorldManager.WorldConfig.InventorySlotWidth) - (WorldManager.WorldConfig.InventorySlotWidth / 3), (Cache.GraphicsDevice.Viewport.Height / 2) - WorldManager.WorldConfig.InventorySlotHeight);
+                                                // odd at (475, 180).
+                                                WorldManager.OddSlotPos = new Vector2((Cache.GraphicsDevice.Viewport.Width / 2) + (WorldManager.WorldConfig.InventorySlotWidth / 2) + (WorldManager.WorldConfig.InventorySlotWidth / 3), (Cache.GraphicsDevice.Viewport.Height / 2) - WorldManager.WorldConfig.InventorySlotHeight);
                                                 WorldManager.EvenSlotPos = new Vector2((Cache.GraphicsDevice.Viewport.Width / 2) - (WorldManager.WorldConfig.InventorySlotWidth / 2), (Cache.GraphicsDevice.Viewport.Height / 2) - WorldManager.WorldConfig.InventorySlotHeight);
                                                 WorldManager.PrepareInventory();
                                             }
@@ -867,12 +867,15 @@ namespace OperationSneakPeek
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Draw(GameTime gameTime)
         {
+            bool batchBegun = false;
+
             try
             {
                 // SpriteBatch.Begin defaults to deferred sorting, so sprites are sent at End and
                 // the Clear calls below still land beneath them. Blue remains the background for
                 // screens that do not clear again.
                 this.spriteBatch.Begin();
+                batchBegun = true;
                 this.GraphicsDevice.Clear(Color.Blue);
                 this._TotalFrames++;
 
@@ -1114,12 +1117,20 @@ namespace OperationSneakPeek
                 // everything else; the version is read by reflection each frame.
                 Cache.GetFont("small").DrawString(this.GetVersionNumber() + " FPS:" + this._Fps.ToString(), new Vector2(0, this.GraphicsDevice.Viewport.Height - 15), 0f, Color.Red);
 
+                batchBegun = false;
                 this.spriteBatch.End();
                 base.Draw(gameTime);
             }
             catch (Exception ex)
             {
                 ErrorLogging.LogError(ex);
+
+                // A throw between Begin and End leaves the batch open, and every later Begin
+                // would throw; it is ended so the next frame draws again.
+                if (batchBegun)
+                {
+                    this.spriteBatch.End();
+                }
             }
         }
     }

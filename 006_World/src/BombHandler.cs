@@ -1701,10 +1701,11 @@ namespace World
                                     break;
                                 case 5:
                                     wireToDraw.CurrentPosition.X = Util.Cache.GraphicsDevice.Viewport.Width / 2 -
-                                        (int)wireToDraw.Width / 2;
+                                        (int)wireToDraw.Width / 2 -
+                                        ((int)wireToDraw.Width + 30);
                                     // The upper row is one wire height plus 30 pixels above the
-                                    // middle row. This upper slot is directly above the centre
-                                    // slot, which is the pair the vertical move types swap.
+                                    // middle row. This upper slot is directly above the slot of
+                                    // wire 1, which is the pair the vertical move type 1-1 swaps.
                                     wireToDraw.CurrentPosition.Y = Util.Cache.GraphicsDevice.Viewport.Height / 2 -
                                         (int)wireToDraw.Height / 2 - ((int)wireToDraw.Height + 30);
                                     wireToDraw.CurrentPositionAssigned = true;
@@ -2280,12 +2281,10 @@ namespace World
                         Util.Cache.DrawString(Util.Cache.GetFont("StencilFont").FontFace, "Wrong Wire!",
                             new Vector2(Util.Cache.GraphicsDevice.Viewport.Width / 2 - 15, Util.Cache.GraphicsDevice.Viewport.Height / 2 - 15), 30,
                             Microsoft.Xna.Framework.Color.Lerp(new Color(255, 5, 21, 255), Color.Transparent, BombFailedInformationAlphaRatio));
-                        // This runs once for each frame of the fade. Each call swaps the adjacent
-                        // move pairs again, so the final order depends on whether the number of
-                        // calls is odd or even.
-                        ReshuffleMoves();
+                        // The moves are reshuffled once, when the fade ends.
                         if (BombFailedInformationAlphaRatio >= 1.0f)
                         {
+                            ReshuffleMoves();
                             ShowingBombFailedInfo1 = false;
                             // The ratio goes back to its starting value so the "ReShuffling..."
                             // text fades in the same way.

@@ -86,6 +86,7 @@ namespace World
                     ContextMenuPosition = new Rectangle(-1, -1, -1, -1);
                     SelectedNode = null;
                     IsShown = false;
+                    WorldManager.PauseON = false;
                     StorageManager.SaveWorldInfo();
                 }
             }

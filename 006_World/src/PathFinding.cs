@@ -245,8 +245,8 @@ namespace World
 
         /// <summary>
         /// Runs a full search from the avatar's tile to the tile containing endPoint and writes the
-        /// result into Cache.Avatar.MovePoints. Returns true whenever both tiles were found, even
-        /// if SearchForThePath failed.
+        /// result into Cache.Avatar.MovePoints. Returns true when both tiles were found and a path
+        /// joins them.
         /// </summary>
         public static bool StartSearching(Vector2 endPoint)
         {
@@ -312,7 +312,16 @@ namespace World
 
                     FindAdjacentNodes();
 
-                    SearchForThePath();
+                    // A failed search builds no path, and its node flags are cleared.
+                    if (!SearchForThePath())
+                    {
+                        foreach (Node n in WorldManager.Nodes)
+                        {
+                            n.ResetNode();
+                        }
+
+                        return false;
+                    }
 
                     GeneratePath();
 
@@ -730,9 +739,8 @@ namespace World
         }
 
         /// <summary>
-        /// Re-parents an open node under currentNode when its G is not above currentNode's. It
-        /// copies currentNode's G without adding a step cost. Nothing changes when currentNode is
-        /// the start node.
+        /// Re-parents an open node under currentNode when the step from currentNode gives it a
+        /// lower G. Nothing changes when currentNode is the start node.
         /// </summary>
         public static void CheckIfExistingNodeHasBetterG(Node adjacentNode, Node currentNode)
         {
@@ -740,13 +748,13 @@ namespace World
             {
                 if (!currentNode.IsStartNode)
                 {
-                    if (adjacentNode.G <= currentNode.G)
+                    if (currentNode.G + GRAtio < adjacentNode.G)
                     {
                         adjacentNode.IsAdjacentToCurrent = true;
                         adjacentNode.ParentRow = currentNode.Row;
                         adjacentNode.ParentID = currentNode.ID;
                         adjacentNode.DirectionAgainstParent = DetermineDirectionAgainsParent(adjacentNode, currentNode);
-                        adjacentNode.G = currentNode.G;
+                        adjacentNode.G = currentNode.G + GRAtio;
                         CalculateH(adjacentNode, _EndPoint);
                         adjacentNode.F = (adjacentNode.G + adjacentNode.H);
                     }
@@ -1150,8 +1158,8 @@ namespace World
         }
 
         /// <summary>
-        /// Clamps id to 0..NumOfNodesHor and row to 0..NumOfNodesVert. For example, with 26
-        /// columns, id -3 becomes 0 and id 40 becomes 26.
+        /// Clamps id to 0..NumOfNodesHor-1 and row to 0..NumOfNodesVert-1. For example, with 26
+        /// columns, id -3 becomes 0 and id 40 becomes 25.
         /// </summary>
         public static void VerifyIDAndRowNumbers(int id, int row, out int ID, out int Row)
         {
@@ -1170,14 +1178,14 @@ namespace World
                     Row = 0;
                 }
 
-                if (id > NumOfNodesHor)
+                if (id > NumOfNodesHor - 1)
                 {
-                    ID = NumOfNodesHor;
+                    ID = NumOfNodesHor - 1;
                 }
 
-                if (row > NumOfNodesVert)
+                if (row > NumOfNodesVert - 1)
                 {
-                    Row = NumOfNodesVert;
+                    Row = NumOfNodesVert - 1;
                 }
                 return;
             }
@@ -1659,13 +1667,13 @@ namespace World
                         }
                         break;
                     case Avatar.States.GoDown1:
-                        if (avatarRect.Bottom >= n.Rectangle.Y + n.Rectangle.Height && avatarRect.Bottom < n.Rectangle.Y)
+                        if (avatarRect.Bottom <= n.Rectangle.Y + n.Rectangle.Height && avatarRect.Bottom > n.Rectangle.Y)
                         {
                             return true;
                         }
                         break;
                     case Avatar.States.DOWNRUNNING:
-                        if (avatarRect.Bottom >= n.Rectangle.Y + n.Rectangle.Height && avatarRect.Bottom < n.Rectangle.Y)
+                        if (avatarRect.Bottom <= n.Rectangle.Y + n.Rectangle.Height && avatarRect.Bottom > n.Rectangle.Y)
                         {
                             return true;
                         }

@@ -172,6 +172,11 @@ namespace World
                      // be found in any cell.
                      FindLetter();
 
+                    // Only selected tiles are kept; with none, no scan starts.
+                    if (ScannerNodes.Count == 0)
+                    {
+                        return false;
+                    }
 
                     ChoosingNodes = false;
                     IsScanning = true;
@@ -641,7 +646,7 @@ namespace World
                                         // The tile takes its warmth from whichever target is
                                         // nearer: the closest unfound letter or the closest
                                         // trackable bomb. On a tie, the bomb is used.
-                                        if (Path.CalculateH(new float[] { tempNode.Rectangle.X, tempNode.Rectangle.Y }, secretWordLetterH) < Path.CalculateH(new float[] { tempNode.Rectangle.X, tempNode.Rectangle.Y }, bombH))
+                                        if ((bombH[0] == -1 && bombH[1] == -1) || ((secretWordLetterH[0] != -1 || secretWordLetterH[1] != -1) && Path.CalculateH(new float[] { tempNode.Rectangle.X, tempNode.Rectangle.Y }, secretWordLetterH) < Path.CalculateH(new float[] { tempNode.Rectangle.X, tempNode.Rectangle.Y }, bombH)))
                                         {
                                             // {-1,-1} means no letter remains in this cell, so the
                                             // tile shows as very cold whatever its distance.
@@ -1060,6 +1065,7 @@ namespace World
                             else
                             {
                                 CurrentScannedNodeID++;
+                                ScannerElapsedTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                             }
                         }
 
@@ -1754,7 +1760,7 @@ namespace World
                             textureKey = "BatteryBar20P";
                             break;
                         case 25:
-                            textureKey = "BatteryBar20P";
+                            textureKey = "BatteryBar25P";
                             break;
                         case 30:
                             textureKey = "BatteryBar30P";

@@ -521,6 +521,7 @@ namespace World
                 // value, which is null on first load.
                 stream = TitleContainer.OpenStream("Content\\Maps\\Config.xml");
                 XMLParser.LoadXML(stream);
+                stream.Close();
                 WorldManager.WorldConfig = XMLParser.LoadWorldConfig();
             }
             catch (Exception ex)
@@ -1757,9 +1758,9 @@ namespace World
                 {
                     for (int i = 0; i < InventorySlots.Count; i++)
                     {
-                        // Slot i is matched to Inventory[i]. This holds only while every inventory
-                        // item has a slot.
-                        if (tapPos.X >= InventorySlots[i].Position.X &&
+                        // Slot i is matched to Inventory[i]; the slot of a hidden item is never
+                        // visible.
+                        if (InventorySlots[i].IsVisible && tapPos.X >= InventorySlots[i].Position.X &&
                             tapPos.X <= InventorySlots[i].Position.X + WorldConfig.InventorySlotWidth)
                         {
                             if (tapPos.Y >= InventorySlots[i].Position.Y &&
@@ -1899,15 +1900,17 @@ namespace World
                 {
                     item = LevelManager.GetItemByName(Inventory[i].ID);
 
-                    // Hidden items get no slot but still use up their index. Parity, and the
-                    // "last" flags, are always worked out from the full Inventory list.
-                    if (!item.VisibleInInventory)
-                    {
-                        continue;
-                    }
-
                     if (InventorySlots == null)
                         InventorySlots = new List<InventorySlot>();
+
+                    // Hidden items get a slot that is never shown, so slot i stays matched to
+                    // Inventory[i]. Parity, and the "last" flags, are always worked out from the
+                    // full Inventory list.
+                    if (!item.VisibleInInventory)
+                    {
+                        InventorySlots.Add(new InventorySlot());
+                        continue;
+                    }
 
                     slot = new InventorySlot();
 
@@ -1921,10 +1924,9 @@ namespace World
                                                     (int)EvenSlotPos.Y,
                                                         WorldConfig.InventorySlotWidth,
                                                         WorldConfig.InventorySlotHeight);
-                        // The steps are not symmetric. With slots 90 wide, even slots move left by
-                        // 60 (width minus a third), while odd slots move right by 120 (width plus
-                        // a third).
-                        EvenSlotPos.X -= WorldConfig.InventorySlotWidth - (WorldConfig.InventorySlotWidth / 3);
+                        // With slots 90 wide, even slots move left and odd slots right by 120
+                        // (width plus a third).
+                        EvenSlotPos.X -= WorldConfig.InventorySlotWidth + (WorldConfig.InventorySlotWidth / 3);
                     }
                     else
                     {
@@ -1966,8 +1968,7 @@ namespace World
                             slot.IsLastRight = true;
                     }
 
-                    // InventorySlots is only created when at least one item is visible, so it
-                    // stays null for an empty or fully hidden inventory.
+                    // InventorySlots stays null for an empty inventory.
                     InventorySlots.Add(slot);
                 }
 
@@ -2046,8 +2047,7 @@ namespace World
                                             WorldConfig.InventorySlotHeight), Color.White);
 
 
-                                // Slot j draws Inventory[j]. This relies on both lists lining up,
-                                // as they do when no item is hidden.
+                                // Slot j draws Inventory[j]; both lists line up.
                                 Cache.Draw(Cache.GetTexture(Inventory[j].ItemInstance.TextureName).Text2D,
                                     new Rectangle((int)InventorySlots[j].Position.X,
                                         (int)InventorySlots[j].Position.Y, WorldConfig.InventorySlotWidth,

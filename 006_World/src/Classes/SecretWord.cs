@@ -118,7 +118,7 @@ namespace World.Classes
                                 {
                                     for (int x = 0; x < WorldManager.Nodes.Count; x++)
                                     {
-                                        if (WorldManager.Nodes[x].ID == newLetter.Pos[0] && WorldManager.Nodes[x].ID == newLetter.Pos[1])
+                                        if (WorldManager.Nodes[x].Rectangle.X == newLetter.Pos[0] && WorldManager.Nodes[x].Rectangle.Y == newLetter.Pos[1])
                                         {
                                             WorldManager.Nodes[x].HasLetter = true;
                                             break;
@@ -170,8 +170,8 @@ namespace World.Classes
                         {
                             badLetter = false;
                             // badLetter turns true only once a tile is assigned, so the loop keeps
-                            // drawing random nodes until one passes every check.
-                            while (!badLetter)
+                            // drawing random nodes until one passes every check or none is left.
+                            while (!badLetter && badIndexes.Count < nodes.Count)
                             {
                                 rnd = new Random();
                                 nodeInd = rnd.Next(0, nodes.Count);
@@ -229,7 +229,7 @@ namespace World.Classes
 
                                         if (isWalk)
                                         {
-                                            nodes.RemoveAt(nodeInd);
+                                            badIndexes.Add(nodeInd);
                                             continue;
                                         }
                                         else
