@@ -33,12 +33,13 @@ namespace Screens
         
         /// <summary>
         /// Every level is drawn at the same fixed position, so the icons stack and the last one
-        /// drawn is on top. Items must be set to a list before this runs.
+        /// drawn is on top. Items must be set to a list before this runs; each run rebuilds it.
         /// </summary>
         public static void Draw()
         {
             try
             {
+                Items.Clear();
                 Cache.Draw(Cache.GetTexture("LevelSelectorBackground").Text2D, new Rectangle(0, 0, Cache.GraphicsDevice.Viewport.Width, Cache.GraphicsDevice.Viewport.Height), Color.White);
 
                 for (int i = 0; i < LevelManager.CurrentMap.MapCells.Count; i++)

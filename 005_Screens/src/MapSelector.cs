@@ -15,8 +15,8 @@ namespace Screens
     public static class MapSelector
     {
         /// <summary>
-        /// Hit areas for the map tiles, rebuilt by every Draw call. Draw adds to it without
-        /// clearing and without creating it, so it must be set to a list before the first Draw.
+        /// Hit areas for the map tiles, rebuilt by every Draw call. Draw clears it without
+        /// creating it, so it must be set to a list before the first Draw.
         /// </summary>
         public static List<MapSelectorItem> MapSelectorItems;
         public static bool MapHasBeenChosen;
@@ -39,11 +39,14 @@ namespace Screens
                 Cache.GraphicsDevice.Clear(Color.Black);
 
                 StringBuilder sb = new StringBuilder("Choose Level");
-                Cache.DrawString(Cache.GetFont("AwardPointsFont").FontFace, sb.ToString(), new Vector2(Cache.GraphicsDevice.Viewport.Width / 2 - Cache.GetFont("AwardPointsFont").FontFace.MeasureString("Choose Level").Length() / 2, 10), 25f, Color.White);
+                Cache.DrawString(Cache.GetFont("AwardPointsFont").FontFace, sb.ToString(), new Vector2(Cache.GraphicsDevice.Viewport.Width / 2 - Cache.GetFont("AwardPointsFont").FontFace.MeasureString("Choose Level").X / 2, 10), 25f, Color.White);
+                MapSelectorItems.Clear();
                 
                 for (int i = 0; i < WorldManager.WorldConfig.Maps.Count; i++)
                 {
                     MapSelectorItem mapSelecterItem = new MapSelectorItem();
+                    // The lock state is worked out for each map in turn.
+                    _LockedUnlockedDetermined = false;
 
                     //MAP FRAME
                     Cache.Draw(Cache.GetTexture("MapSelectorFrame").Text2D,
@@ -161,8 +164,8 @@ namespace Screens
         }
 
         /// <summary>
-        /// Returns true and switches to the LoadMap screen when the tap lands strictly inside a
-        /// tile. An ID with no MapInfo is logged and returns false.
+        /// Returns true and switches to the LoadMap screen when the tap lands strictly inside the
+        /// tile of an unlocked map. An ID with no MapInfo is logged and returns false.
         /// </summary>
         public static bool IsMapChosen(Vector2 tapPos)
         {
@@ -179,6 +182,12 @@ namespace Screens
                             MapInfo mapInfo = LevelManager.GetMapInfoByID(MapSelectorItems[i].MapID);
                             if (mapInfo != null)
                             {
+                                // A locked map is not chosen.
+                                if (!mapInfo.MapUnlocked)
+                                {
+                                    return false;
+                                }
+
                                 mapInfo.ChosenMap = true;
                                 MapHasBeenChosen = true;
                                 Cache.SetCurrentScreen(Cache.Screen.LoadMap);
