@@ -109,8 +109,8 @@ namespace OperationSneakPeek.Tests
             Assert.True(LevelManager.CurrentMap.StarsAwardedForBombDefused);
             Assert.True(LevelManager.CurrentMap.StarsAwardedForSolvingSecretWord);
             string text = this.EndTheFirstMapWithWordSolvedAndBombDefused();
-            Assert.DoesNotContain("defusing the bomb", text);
-            Assert.Equal(1700, LevelManager.CurrentMap.Points);
+            Assert.Contains("Come back", text);
+            Assert.Equal(1500, LevelManager.CurrentMap.Points);
         }
 
         [Fact]

@@ -26,6 +26,19 @@ namespace OperationSneakPeek.Tests
         }
 
         [Fact]
+        public void TheSelectorShowsOneTileAMapAndALockedMapIsNotChosen()
+        {
+            this._Game.ToMenu();
+            this._Game.Tap(100, 200);
+            this._Game.Step(5);
+            Assert.Equal(2, Screens.MapSelector.MapSelectorItems.Count);
+            LevelManager.GetMapInfoByID("map_Harbour").StarsNeededToUnlock = 1;
+            this._Game.Step(2);
+            this._Game.Tap(185, 125);
+            Assert.Equal(Cache.Screen.MapSelector, Cache.CurrentScreen);
+        }
+
+        [Fact]
         public void TheFirstMapLoadsBothCellsAsTheFilesDescribe()
         {
             this._Game.PlayMap(105);
@@ -37,6 +50,7 @@ namespace OperationSneakPeek.Tests
             Assert.True(cell1.Obstacles.All(o => o.Dimensions != null));
             Assert.Equal(7, map.AvailableObstacles.Count);
             Assert.Equal(new[] { "stone", "hammer" }, cell1.CollectableItems.Select(i => i.ItemID));
+            Assert.Equal(new[] { 2, 1 }, LevelManager.GetItemByName("stone").Event.Select(e => e.Parameters.Count));
             Assert.Equal("bomb1", cell1.Bombs.Single().BombID);
             Assert.Equal(new Vector2(630, 360), cell1.Bombs[0].Position);
             Assert.Equal("guard", map.NPCs.Single().ID);

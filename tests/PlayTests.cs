@@ -38,6 +38,20 @@ namespace OperationSneakPeek.Tests
                 return Cache.Avatar.CurrentPosition == new Vector2(390, 240);
             }, 500));
             Assert.False(crossedRock);
+
+            this._Game.PlaceAvatar(30, 300);
+            this._Game.Tap(615, 210);
+            Assert.Equal(22, Cache.Avatar.MovePoints.Count);
+        }
+
+        [Fact]
+        public void ALyingAvatarCrawlsTheWayThePathTurns()
+        {
+            this._Game.PlayFirstMapAt(60, 240);
+            Cache.Avatar.SetState(PublicEnums.AvatarPosition.Lay);
+            Cache.Avatar.SetState(Avatar.States.LayDown);
+            this._Game.Tap(135, 270);
+            Assert.True(this._Game.StepUntil(() => Cache.Avatar.CurrentPosition == new Vector2(120, 240), 100));
         }
 
         [Fact]
@@ -150,6 +164,21 @@ namespace OperationSneakPeek.Tests
             this._Game.Tap(guard.CurrentPosX + 15, 105);
             Assert.True(this._Game.StepUntil(() => guard.IsDistracting, 100));
             Assert.False(guard.MovePatterns[guard.MovePatternCt].IsMoving);
+        }
+
+        [Fact]
+        public void AnItemLandingUpAndRightOfTheGuardTurnsItThatWay()
+        {
+            this._Game.PlayFirstMapAt(60, 240);
+            NPC guard = GameFixture.Cell.NPCs.Single();
+            WorldManager.DrawThrowFieldOfReachFlag = true;
+            WorldManager.FieldOfThrowReachRect = new Rectangle(0, 0, 800, 480);
+            guard.PrepareDistractionControl();
+            WorldManager.ThrownItem = LevelManager.GetItemByName("stone");
+            WorldManager.ThrowPosition = new Vector2(guard.CurrentPosX + 31, guard.CurrentPosY - 40);
+            guard.Distract();
+            Assert.Equal(PublicEnums.NPCMoveDirection.CrossUpRight, guard.MovePatterns[guard.MovePatternCt].MoveDirection);
+            WorldManager.ExitThrowingMode();
         }
     }
 }

@@ -87,6 +87,22 @@ namespace OperationSneakPeek.Tests
         }
 
         [Fact]
+        public void HoldingTheScanButtonAfterTheTileIsDeselectedStartsNoScan()
+        {
+            this._Game.PlayFirstMapAt(240, 180);
+            this.OpenInventory();
+            this.TapCentre(WorldManager.BombScanner.Rectangle);
+            this._Game.Tap(255, 150);
+            this._Game.Tap(255, 150);
+            Point button = ScannerManager.ScanButtonRectangle.Center;
+            PhoneTouchPanel.Feed(98, TouchLocationState.Pressed, new Vector2(button.X, button.Y));
+            this._Game.Step(90);
+            Assert.False(ScannerManager.IsScanning);
+            PhoneTouchPanel.Feed(98, TouchLocationState.Released, new Vector2(button.X, button.Y));
+            this._Game.Step(5);
+        }
+
+        [Fact]
         public void TileWarmthFollowsTheNearestHiddenLetterOrBomb()
         {
             this._Game.PlayFirstMapAt(240, 180);
