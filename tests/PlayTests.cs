@@ -1,5 +1,6 @@
 namespace OperationSneakPeek.Tests
 {
+    using System.Collections.Generic;
     using System.Linq;
     using Characters;
     using Levels;
@@ -173,6 +174,7 @@ namespace OperationSneakPeek.Tests
             NPC guard = GameFixture.Cell.NPCs.Single();
             WorldManager.DrawThrowFieldOfReachFlag = true;
             WorldManager.FieldOfThrowReachRect = new Rectangle(0, 0, 800, 480);
+            WorldManager.NPCToDistract = new List<NPC>();
             guard.PrepareDistractionControl();
             WorldManager.ThrownItem = LevelManager.GetItemByName("stone");
             WorldManager.ThrowPosition = new Vector2(guard.CurrentPosX + 31, guard.CurrentPosY - 40);
