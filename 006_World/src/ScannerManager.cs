@@ -645,7 +645,8 @@ namespace World
                                     {
                                         // The tile takes its warmth from whichever target is
                                         // nearer: the closest unfound letter or the closest
-                                        // trackable bomb. On a tie, the bomb is used.
+                                        // trackable bomb. On a tie, the bomb is used. A target
+                                        // that no longer remains ({-1,-1}) is not compared.
                                         if ((bombH[0] == -1 && bombH[1] == -1) || ((secretWordLetterH[0] != -1 || secretWordLetterH[1] != -1) && Path.CalculateH(new float[] { tempNode.Rectangle.X, tempNode.Rectangle.Y }, secretWordLetterH) < Path.CalculateH(new float[] { tempNode.Rectangle.X, tempNode.Rectangle.Y }, bombH)))
                                         {
                                             // {-1,-1} means no letter remains in this cell, so the
