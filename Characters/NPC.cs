@@ -67,7 +67,7 @@ namespace Characters {
         private double _ElapsedMs4;
         private bool _IsWaiting;
         private bool _IsFieldOfViewTimed;
-        private int _CurrentFieldOfVIewTime;
+        private int _CurrentFieldOfViewTime;
         private bool _InTheMiddleOfShooting;
         private int _stepBeforeStop;
         private bool _IsHeatCooling;
@@ -744,7 +744,7 @@ namespace Characters {
                             if (MovePatterns[MovePatternCt].FieldsOfView[i].Time > 0) {
                                 _ElapsedMs2 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                                 _IsFieldOfViewTimed = true;
-                                _CurrentFieldOfVIewTime = MovePatterns[MovePatternCt].FieldsOfView[i].Time;
+                                _CurrentFieldOfViewTime = MovePatterns[MovePatternCt].FieldsOfView[i].Time;
                             } else {
                                 // The sweep steps through fields of view by OrderNumber; at the
                                 // last one a stationary pattern loops back to 0, while a moving
@@ -762,12 +762,12 @@ namespace Characters {
                         }
                     }
                 } else {
-                    if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs2 >= _CurrentFieldOfVIewTime) {
+                    if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs2 >= _CurrentFieldOfViewTime) {
                         // While distracted the field of view stays on the throw direction even
                         // after its time is up.
                         if (!IsDistracting) {
                             _IsFieldOfViewTimed = false;
-                            _CurrentFieldOfVIewTime = 0;
+                            _CurrentFieldOfViewTime = 0;
                             _ElapsedMs2 = 0;
 
                             if ((_FieldOfViewCT + 1) < MovePatterns[MovePatternCt].FieldsOfView.Count) {

@@ -409,7 +409,7 @@ namespace Characters
         {
             try
             {
-                // Unlike SetState, the OnFeet branch does not assign Position. It only stops the
+                // Unlike SetState, the Stand branch does not assign Position. It only stops the
                 // first walk frame of each straight direction; other frames are left unchanged.
                 switch (pos)
                 {
@@ -430,7 +430,7 @@ namespace Characters
                                 break;
                         }
                         break;
-                    // This and the InWater branch copy SetState's mapping, so both must be changed
+                    // This and the Dive branch copy SetState's mapping, so both must be changed
                     // together.
                     case PublicEnums.AvatarPosition.Lay:
                         Position = PublicEnums.AvatarPosition.Lay;

@@ -23,11 +23,11 @@ namespace Characters.Helpers
         {
             try
             {
-                // Reset first so a Direction with no matching case, including null, leaves Unknown
+                // Reset first so a Direction with no matching case, including null, leaves None
                 // rather than the value from an earlier call.
                 FOVDirection = PublicEnums.FieldOfViewDirection.None;
                 // Matching is exact and case-sensitive; "right" or "Right " falls through to
-                // Unknown. The "Cross" names map to the diagonal values.
+                // None. The "Cross" names map to the diagonal values.
                 switch (Direction)
                 {
                     case "Right":
@@ -58,7 +58,7 @@ namespace Characters.Helpers
             }
             catch (Exception ex)
             {
-                // Any exception is logged and the direction falls back to Unknown instead of
+                // Any exception is logged and the direction falls back to None instead of
                 // propagating.
                 ErrorLogging.LogError(ex);
                 FOVDirection = PublicEnums.FieldOfViewDirection.None;
