@@ -273,7 +273,7 @@ namespace Levels
                         Obstacles[i].HelpRectangle = new Rectangle((int)Obstacles[i].Position.X - 40, (int)Obstacles[i].Position.Y - 40, mother.Width + 80, mother.Height + 80);
                         ObstacleToolIcon obs = new ObstacleToolIcon();
                         obs.IsActive = false;
-                        obs.MatherObstaclePos = Obstacles[i].Position;
+                        obs.MotherObstaclePos = Obstacles[i].Position;
                         // The tool icon sits 20 px in from the obstacle's right edge and 40 px up
                         // from its bottom edge, e.g. (280,340) for that same 100x80 obstacle at
                         // (200,300).

@@ -1302,7 +1302,7 @@ namespace World
                         if (LevelManager.CurrentMap.BombDefused ||
                             LevelManager.CurrentMap.CurrentMapCell.Bombs[i].Defused ||
                             (LevelManager.CurrentMap.CurrentMapCell.Bombs[i].IsHidden &&
-                            LevelManager.CurrentMap.CurrentMapCell.Bombs[i].MustBeVisbleToDefuse))
+                            LevelManager.CurrentMap.CurrentMapCell.Bombs[i].MustBeVisibleToDefuse))
                             break;
 
                         //Avatar is not able to defuse the bomb unless the Avatar is near the Bomb

@@ -22,7 +22,7 @@ namespace Util.Classes
         public bool IsHidden = false;
 
 
-        public bool MustBeVisbleToDefuse = false;
+        public bool MustBeVisibleToDefuse = false;
 
         public bool Found = false;
         public bool Defused = false;
@@ -80,7 +80,7 @@ namespace Util.Classes
                 {
                     if (Levels.LevelManager.CurrentMap.AvailableBombs[i].Name.ToLower() == this.BombID.ToLower())
                     {
-                        return (double)Levels.LevelManager.CurrentMap.AvailableBombs[i].Width;
+                        return Levels.LevelManager.CurrentMap.AvailableBombs[i].Width;
                     }
                 }
                 return 0;
@@ -103,7 +103,7 @@ namespace Util.Classes
                 {
                     if (Levels.LevelManager.CurrentMap.AvailableBombs[i].Name.ToLower() == this.BombID.ToLower())
                     {
-                        return (double)Levels.LevelManager.CurrentMap.AvailableBombs[i].Height;
+                        return Levels.LevelManager.CurrentMap.AvailableBombs[i].Height;
 
                     }
                 }
@@ -122,26 +122,26 @@ namespace Util.Classes
         /// </summary>
         public bool IsAvatarNearTheBomb()
         {
-            int[] avatarPos = null;
+            int[] bombArea = null;
             try
             {
-                avatarPos = new int[] { (int)Position.X - World.WorldManager.WorldConfig.NodeWidth, (int)Position.Y - World.WorldManager.WorldConfig.NodeHeight, World.WorldManager.WorldConfig.NodeWidth * 3, World.WorldManager.WorldConfig.NodeHeight * 3 };
+                bombArea = new int[] { (int)Position.X - World.WorldManager.WorldConfig.NodeWidth, (int)Position.Y - World.WorldManager.WorldConfig.NodeHeight, World.WorldManager.WorldConfig.NodeWidth * 3, World.WorldManager.WorldConfig.NodeHeight * 3 };
                 Rectangle avatarCharacteristics = new Rectangle((int)Cache.Avatar.CurrentPosition.X, (int)Cache.Avatar.CurrentPosition.Y, Cache.Avatar.Width, Cache.Avatar.Height);
-                if (avatarCharacteristics.Intersects(new Rectangle(avatarPos[0], avatarPos[1], avatarPos[2], avatarPos[3])))
+                if (avatarCharacteristics.Intersects(new Rectangle(bombArea[0], bombArea[1], bombArea[2], bombArea[3])))
                 {
-                    avatarPos = null;
+                    bombArea = null;
                     return true;
                 }
                 else
                 {
-                    avatarPos = null;
+                    bombArea = null;
                     return false;
                 }
             }
             catch (Exception ex)
             {
                 ErrorLogging.LogError(ex);
-                avatarPos = null;
+                bombArea = null;
                 return false;
             }
 

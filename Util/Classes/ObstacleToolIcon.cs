@@ -28,11 +28,11 @@ namespace Util.Classes
             set { _isActive = value; }
         }
 
-        private Microsoft.Xna.Framework.Vector2 _matherObstaclePos;
-        public Microsoft.Xna.Framework.Vector2 MatherObstaclePos
+        private Microsoft.Xna.Framework.Vector2 _motherObstaclePos;
+        public Microsoft.Xna.Framework.Vector2 MotherObstaclePos
         {
-            get { return _matherObstaclePos; }
-            set { _matherObstaclePos = value; }
+            get { return _motherObstaclePos; }
+            set { _motherObstaclePos = value; }
         }
 
         private string _obstacleID;

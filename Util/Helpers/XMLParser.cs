@@ -254,7 +254,7 @@ namespace Util.Helpers
                                                                           Y = (int)ap.Element("Y")
                                                                       }).ToList<BombPosition>(),
                                                 IsHidden = (Boolean)bQuery.Element("IsHidden"),
-                                                MustBeVisbleToDefuse = (Boolean)bQuery.Element("MustBeVisibleToDefuse")
+                                                MustBeVisibleToDefuse = (Boolean)bQuery.Element("MustBeVisibleToDefuse")
                                             }).ToList<BombToDraw>(),
                                    Requirements = (from rQuery in _XML.Descendants("Requirement")
                                                    select new Requirement()
@@ -351,7 +351,7 @@ namespace Util.Helpers
                         // The numeric measurement is turned into a float Vector2 for drawing. PosX
                         // and PosY strings are then dropped, so this conversion cannot be run a
                         // second time.
-                        o.Position = new Vector2((float)measure.X, (float)measure.Y);
+                        o.Position = new Vector2(measure.X, measure.Y);
 
                         o.PosXString = null;
                         o.PosYString = null;
@@ -360,7 +360,7 @@ namespace Util.Helpers
                     foreach (ItemToDraw i in mcs[0].CollectableItems)
                     {
                         measure = Utilities.ValidateAndConvertMeasurements(i.PosXString, i.PosYString, null, null);
-                        i.Position = new Vector2((float)measure.X, (float)measure.Y);
+                        i.Position = new Vector2(measure.X, measure.Y);
 
                         i.PosXString = null;
                         i.PosYString = null;
@@ -477,10 +477,10 @@ namespace Util.Helpers
                                 break;
                         }
                     }
-                    // The type string is cleared before DoConvertions, so that method cannot read
+                    // The type string is cleared before DoConversions, so that method cannot read
                     // it. The enum has to be set by the switch above.
                     obs[0].ObstacleTypeString = null;
-                    obs[0].DoConvertions();
+                    obs[0].DoConversions();
                     return obs[0];
                 }
                 else
@@ -530,7 +530,7 @@ namespace Util.Helpers
                 List<Util.Classes.Item> i = items.ToList<Util.Classes.Item>();
                 if (i[0] != null)
                 {
-                    i[0].DoConvertions();
+                    i[0].DoConversions();
                     return i[0];
                 }
                 else
@@ -604,9 +604,6 @@ namespace Util.Helpers
                 List<Util.Classes.Bomb> b = bombs.ToList<Util.Classes.Bomb>();
                 if (b[0] != null)
                 {
-                    // The spelling of the conversion call differs by type: DoConversions here and
-                    // for NPC, DoConvertions for Obstacle and Item. Renaming has to follow the
-                    // type it belongs to.
                     b[0].DoConversions();
                     return b[0];
                 }

@@ -52,7 +52,7 @@ namespace Util
                 Texture2D tex2;
                 Font fontSmall;
                 List<string> listOfLineStrings = new List<string>();
-                List<string> reversedList = new List<string>();
+                List<string> stackTraceLines = new List<string>();
                 // The message may use lines from y 15 up to about 120, and the stack trace starts
                 // at y 145.
                 int topPosition = 15;
@@ -112,13 +112,11 @@ namespace Util
 
                     foreach(string line in listOfLineStrings) 
                     {
-                        string str = line;
-
                         // At most five message lines are drawn, at y 15, 40, 65, 90 and 115; any
                         // further lines are dropped.
-                        if (str != null && topPosition < 120)
+                        if (line != null && topPosition < 120)
                         {
-                            font.DrawString(str, new Vector2(15, topPosition), 0.8f, Microsoft.Xna.Framework.Color.White);
+                            font.DrawString(line, new Vector2(15, topPosition), 0.8f, Microsoft.Xna.Framework.Color.White);
                             topPosition += 25;
                         }
                     }
@@ -148,7 +146,7 @@ namespace Util
 
                             if (newline != string.Empty)
                             {
-                                reversedList.Add(newline);
+                                stackTraceLines.Add(newline);
                             }
                             tempStr = tempStr.Remove(0, charCt - 1);
                             charCt = 1;
@@ -157,18 +155,16 @@ namespace Util
                     }
                     else
                     {
-                        reversedList.Add(_LoggedException.StackTrace ?? string.Empty);
+                        stackTraceLines.Add(_LoggedException.StackTrace ?? string.Empty);
                     }
 
-                    foreach (string line in reversedList)
+                    foreach (string line in stackTraceLines)
                     {
-                        string str = line;
-
-                        fontSmall.DrawString(str, new Vector2(15, topPosition2), 0.8f, Microsoft.Xna.Framework.Color.Black);
+                        fontSmall.DrawString(line, new Vector2(15, topPosition2), 0.8f, Microsoft.Xna.Framework.Color.Black);
                         topPosition2 += 25;
                     }
 
-                    reversedList = null;
+                    stackTraceLines = null;
 
                     Cache.Draw(tex2,
                                 new Microsoft.Xna.Framework.Rectangle(Cache.GraphicsDevice.Viewport.Width / 2 - 100, Cache.GraphicsDevice.Viewport.Height - 70, 150, 60),

@@ -265,7 +265,7 @@ namespace Util.Classes
         /// Converts loaded strings to typed values. A matched string is cleared. An unmatched
         /// string stays, and its typed value is left unchanged. Matching is case-sensitive.
         /// </summary>
-        public void DoConvertions()
+        public void DoConversions()
         {
             try
             {

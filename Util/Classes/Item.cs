@@ -7,7 +7,7 @@ namespace Util.Classes
     using World;
     
     /// <summary>
-    /// Item definition read from level files; the string fields are raw settings that DoConvertions
+    /// Item definition read from level files; the string fields are raw settings that DoConversions
     /// turns into typed values.
     /// </summary>
     public class Item
@@ -35,7 +35,7 @@ namespace Util.Classes
         /// <summary>
         /// Converts string properties that were set through xml files to actual Enum properties.
         /// </summary>
-        public void DoConvertions() 
+        public void DoConversions() 
         {            
             try
             {

@@ -113,7 +113,7 @@ namespace Util.Helpers
             NPC
         }
         /// <summary>
-        /// Obstacle.DoConvertions converts only the strings "NONE", "onInteraction" and
+        /// Obstacle.DoConversions converts only the strings "NONE", "onInteraction" and
         /// "onLandmineStepped" to members. Other members must be set in code.
         /// </summary>
         public enum EventType
@@ -264,7 +264,7 @@ namespace Util.Helpers
             Time
         }
         /// <summary>
-        /// Obstacle.DoConvertions converts the strings "None", "Up", "Down" and "UpDown" to these
+        /// Obstacle.DoConversions converts the strings "None", "Up", "Down" and "UpDown" to these
         /// members.
         /// </summary>
         public enum ShieldType
