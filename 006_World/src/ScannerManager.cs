@@ -1619,7 +1619,7 @@ namespace World
                                     }
                                     else
                                     {
-                                        WorldManager.AwardPoints(PublicEnums.AcheivementType.LetterFound, LevelManager.CurrentMap.PointsForFiding1Letter, 0.001f);
+                                        WorldManager.AwardPoints(PublicEnums.AcheivementType.LetterFound, LevelManager.CurrentMap.PointsForFinding1Letter, 0.001f);
                                     }
                                     StorageManager.SaveWordStateForTheMap();
                                     LetterInstance = null;

@@ -122,7 +122,7 @@ namespace Util.Helpers
                                                        Y = (int)lp.Element("Y"),
                                                        Index = (int)lp.Element("Index")
                                                    }).ToList<LetterPlacement>(),
-                               PointsForFiding1Letter = (int)query.Element("PointsForFinding1Letter"),
+                               PointsForFinding1Letter = (int)query.Element("PointsForFinding1Letter"),
                                PointsForFindingAllLetters = (int)query.Element("PointsForFindingAllLetters"),
                                PointsForGuessingPassword = (int)query.Element("PointsForGuessingPassword"),
                                PointsForDefusingBomb = (int)query.Element("PointsForDefusingBomb"),

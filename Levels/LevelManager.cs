@@ -368,13 +368,13 @@ namespace Levels
         /// Unlike the other lookups, this compares the obstacle ID case-sensitively.
         /// ShieldType.None is returned both when nothing matches and on error.
         /// </summary>
-        public static PublicEnums.ShieldType GetObstacleIsShieldType(string obstalceID)
+        public static PublicEnums.ShieldType GetObstacleIsShieldType(string obstacleID)
         {
             try
             {
                 for (int i = 0; i < CurrentMap.AvailableObstacles.Count; i++)
                 {
-                    if (CurrentMap.AvailableObstacles[i].ID == obstalceID)
+                    if (CurrentMap.AvailableObstacles[i].ID == obstacleID)
                         return CurrentMap.AvailableObstacles[i].ShieldType;
                 }
 

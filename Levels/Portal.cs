@@ -46,7 +46,7 @@ namespace Levels
         /// Set only by CreateRectangle, and only once an avatar exists; until then PortalRectangle
         /// stays an empty rectangle.
         /// </summary>
-        public bool RectPreapared;
+        public bool RectPrepared;
 
         private bool _TextureSet;
 
@@ -55,7 +55,7 @@ namespace Levels
         /// </summary>
         public Portal()
         {
-            this.RectPreapared = false;
+            this.RectPrepared = false;
             this.IsEnd = false;
         }
 
@@ -71,7 +71,7 @@ namespace Levels
                 if (Cache.Avatar != null)
                 {
                     PortalRectangle = new Rectangle(this.X, this.Y, WorldManager.WorldConfig.PortalWidth, WorldManager.WorldConfig.PortalHeight);
-                    this.RectPreapared = true;
+                    this.RectPrepared = true;
                 }
             }
             catch (Exception ex)

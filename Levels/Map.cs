@@ -60,7 +60,7 @@ namespace Levels
 
         public int Points;
 
-        public int PointsForFiding1Letter;
+        public int PointsForFinding1Letter;
 
         public int PointsForFindingAllLetters;
 
@@ -116,7 +116,7 @@ namespace Levels
                 this.RewardAwardedForAllLetters = false;
                 this.RewardAwardedForDefusingBomb = false;
                 this.WildPasswordGuesses = 0;
-                this.PointsForFiding1Letter = 0;
+                this.PointsForFinding1Letter = 0;
                 this.PointsForFindingAllLetters = 0;
                 this.PointsForDefusingBomb = 0;
                 this.PointsForGuessingPassword = 0;
@@ -323,7 +323,7 @@ namespace Levels
                                             {
                                                 for (int counterEvents = 0; counterEvents < obstacle.Events.Count; counterEvents++)
                                                 {
-                                                    // Only the first EventOnAvatarStep event is raised.
+                                                    // Only the first onLandmineStepped event is raised.
                                                     // The touched placement goes in as its first
                                                     // parameter, so Parameters must not be empty.
                                                     if (obstacle.Events[counterEvents].EventType == Util.Helpers.PublicEnums.EventType.onLandmineStepped)
@@ -463,7 +463,7 @@ namespace Levels
                     {
                         for (int counter = 0; counter < CurrentMapCell.Obstacles.Count; counter++)
                         {
-                            //we are checking only big and medium type obstacles here as others will not cause problems
+                            //we are checking only static obstacles here as others will not cause problems
 
                             if (CurrentMapCell.Obstacles[counter].Walkable == false && (CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.StaticNoHarm || CurrentMapCell.Obstacles[counter].Type == Util.Helpers.PublicEnums.ObstacleType.StaticNoHarmInteractive))
                             {

@@ -113,7 +113,7 @@ namespace Levels
                     for (int i = 0; i < Portals.Count; i++)
                     {
                         // A portal's rectangle is built lazily on its first draw.
-                        if (!Portals[i].RectPreapared) Portals[i].CreateRectangle();
+                        if (!Portals[i].RectPrepared) Portals[i].CreateRectangle();
                         Portals[i].Draw();
                     }
                 }
@@ -277,7 +277,7 @@ namespace Levels
                         // The tool icon sits 20 px in from the obstacle's right edge and 40 px up
                         // from its bottom edge, e.g. (280,340) for that same 100x80 obstacle at
                         // (200,300).
-                        obs.Position = new Vector2((float)Obstacles[i].Position.X + mother.Width - 20, (float)Obstacles[i].Position.Y + mother.Height - 40);
+                        obs.Position = new Vector2(Obstacles[i].Position.X + mother.Width - 20, Obstacles[i].Position.Y + mother.Height - 40);
 
                         obs.ObstacleID = Obstacles[i].ObstacleID;
 
