@@ -116,7 +116,7 @@ namespace OperationSneakPeek
         {
             try
             {
-                // PreviousScreen is what the ERROR screen's OK button switches back to, so it
+                // PreviousScreen is what the Error screen's OK button switches back to, so it
                 // needs a value before any error.
                 Cache.CurrentScreen = Cache.Screen.SplashScreen1;
                 Cache.PreviousScreen = Cache.Screen.Game;
@@ -175,12 +175,10 @@ namespace OperationSneakPeek
         /// <returns>String containing version number</returns>
         private string GetVersionNumber()
         {
-            string version = string.Empty;
             try
             {
-                Assembly asembly = Assembly.GetExecutingAssembly();
-                version = "Version:" + asembly.ToString().Split(new char[] { '=' })[1].Split(new char[] { ',' })[0];
-                return version;
+                Assembly assembly = Assembly.GetExecutingAssembly();
+                return "Version:" + assembly.ToString().Split(new char[] { '=' })[1].Split(new char[] { ',' })[0];
             }
             catch (Exception ex)
             {
@@ -211,7 +209,7 @@ namespace OperationSneakPeek
                 GamePadState currentState = GamePad.GetState(PlayerIndex.One);
                 if (currentState.Buttons.Back == ButtonState.Pressed)
                 {
-                    // Back only acts during PLAY. It pauses, drops the pending gesture and
+                    // Back only acts on the Game screen. It pauses, drops the pending gesture and
                     // returns, skipping the rest of the frame including base.Update. On other
                     // screens the Back button is ignored here.
                     if (Cache.CurrentScreen == Cache.Screen.Game)
@@ -245,7 +243,7 @@ namespace OperationSneakPeek
                 switch (Cache.CurrentScreen)
                 {
                     case Cache.Screen.Game:
-                    // PLAY does nothing until an avatar exists; the return also skips base.Update
+                    // The Game screen does nothing until an avatar exists; the return also skips base.Update
                     // for this frame.
                     if (Cache.Avatar == null)
                     {
@@ -253,7 +251,7 @@ namespace OperationSneakPeek
                     }
                     else
                     {
-                        // A null Nodes list marks the first PLAY frame for the current map. The
+                        // A null Nodes list marks the first Game frame for the current map. The
                         // path nodes are built, the secret-word letters placed and the demo notice
                         // shown once, until Nodes is nulled again.
                         if (World.WorldManager.Nodes == null)
@@ -271,7 +269,7 @@ namespace OperationSneakPeek
                         this.tapPos = this.gesture.Position;
                         if (this.gesture.GestureType == GestureType.Tap && !(ScannerManager.ChoosingNodes || MapScanner.IsShown) && !WorldManager.IsDefusingBomb)
                         {
-                            WorldManager.IsAvatarDefusingBomb(new Vector2(tapPos.X, tapPos.Y));
+                            WorldManager.IsAvatarDefusingBomb(tapPos);
                         }
                     }
 
@@ -435,7 +433,7 @@ namespace OperationSneakPeek
 
                                     if (!MapScanner.IsShown)
                                     {
-                                        WorldManager.UseItemFromInventory(new Vector2(tapPos.X, tapPos.Y));
+                                        WorldManager.UseItemFromInventory(tapPos);
 
                                         if (WorldManager.InventoryClosed)
                                         {
@@ -484,7 +482,7 @@ namespace OperationSneakPeek
                                                                 // the search call and is cleared whatever the
                                                                 // result.
                                                                 PathFinding.StartPathFinding = true;
-                                                                if (PathFinding.StartSearching(Cache.Avatar.TargetMoveCheckpoint.Pos, new Vector2(this.gesture.Position.X, this.gesture.Position.Y)))
+                                                                if (PathFinding.StartSearching(Cache.Avatar.TargetMoveCheckpoint.Pos, this.gesture.Position))
                                                                 {
                                                                     PathFinding.StartPathFinding = false;
                                                                     Cache.Avatar.IsMoving = true;
@@ -502,7 +500,7 @@ namespace OperationSneakPeek
                                                 else
                                                 {
                                                     PathFinding.StartPathFinding = true;
-                                                    if (PathFinding.StartSearching(new Vector2(this.gesture.Position.X, this.gesture.Position.Y)))
+                                                    if (PathFinding.StartSearching(this.gesture.Position))
                                                     {
                                                         PathFinding.StartPathFinding = false;
                                                         Cache.Avatar.IsMoving = true;
@@ -540,10 +538,10 @@ namespace OperationSneakPeek
                         {
                             this.tapPos = this.gesture.Position;
                             ////cutting the wire
-                            BombHandler.IsPlayerCuttingTheWire(new Vector2(tapPos.X, tapPos.Y));
+                            BombHandler.IsPlayerCuttingTheWire(tapPos);
 
                             ////exit defusing mode 
-                            BombHandler.IsPlayerCancelingTheDefusing(new Vector2(tapPos.X, tapPos.Y));
+                            BombHandler.IsPlayerCancelingTheDefusing(tapPos);
                         }
 
                         if (WorldManager.IsDefusingBomb && BombHandler.StartShuffle)
@@ -804,7 +802,7 @@ namespace OperationSneakPeek
                     // screen stays.
                     if (this.tapPos.X > 0 && this.tapPos.X < Cache.GraphicsDevice.Viewport.Width)
                     {
-                        // With Avatar null, PLAY waits for a new avatar before running again.
+                        // With Avatar null, the Game screen waits for a new avatar before running again.
                         Cache.Avatar = null;
                         WorldManager.ClearGameWorld();
                         WorldManager.LoadGameConfig();
@@ -1064,7 +1062,7 @@ namespace OperationSneakPeek
                         }
                     }
 
-                    // Drawn last, so the message box covers everything else in PLAY.
+                    // Drawn last, so the message box covers everything else on the Game screen.
                     MessageBox.Draw();
 
                     break;
