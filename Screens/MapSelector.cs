@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -38,13 +37,12 @@ namespace Screens
             {
                 Cache.GraphicsDevice.Clear(Color.Black);
 
-                StringBuilder sb = new StringBuilder("Choose Level");
-                Cache.DrawString(Cache.GetFont("AwardPointsFont").FontFace, sb.ToString(), new Vector2(Cache.GraphicsDevice.Viewport.Width / 2 - Cache.GetFont("AwardPointsFont").FontFace.MeasureString("Choose Level").X / 2, 10), 25f, Color.White);
+                Cache.DrawString(Cache.GetFont("AwardPointsFont").FontFace, "Choose Level", new Vector2(Cache.GraphicsDevice.Viewport.Width / 2 - Cache.GetFont("AwardPointsFont").FontFace.MeasureString("Choose Level").X / 2, 10), 25f, Color.White);
                 MapSelectorItems.Clear();
                 
                 for (int i = 0; i < WorldManager.WorldConfig.Maps.Count; i++)
                 {
-                    MapSelectorItem mapSelecterItem = new MapSelectorItem();
+                    MapSelectorItem mapSelectorItem = new MapSelectorItem();
                     // The lock state is worked out for each map in turn.
                     _LockedUnlockedDetermined = false;
 
@@ -55,7 +53,7 @@ namespace Screens
 
                     // The tap area sits inside the frame, 2 pixels in from the top-left and 5
                     // smaller in each size, so a tap on the border does not count.
-                    mapSelecterItem.Rectangle = new Rectangle(xOffSet + 2, yOffSet + 2, WorldManager.WorldConfig.MapSelectorFrameWidth - 5, WorldManager.WorldConfig.MapSelectorFrameHeight - 5);
+                    mapSelectorItem.Rectangle = new Rectangle(xOffSet + 2, yOffSet + 2, WorldManager.WorldConfig.MapSelectorFrameWidth - 5, WorldManager.WorldConfig.MapSelectorFrameHeight - 5);
 
                     //TITLE FRAME
                     Rectangle titleFrame = new Rectangle(xOffSet, yOffSet - WorldManager.WorldConfig.MapSelectorTitleFrameHeight - 3, WorldManager.WorldConfig.MapSelectorFrameWidth, WorldManager.WorldConfig.MapSelectorTitleFrameHeight);
@@ -63,7 +61,7 @@ namespace Screens
                     Cache.DrawString(Cache.GetFont("small").FontFace, WorldManager.WorldConfig.Maps[i].Title, new Vector2(titleFrame.X + 10, titleFrame.Y + 2), 18f, Color.White);
 
                     //STATISTICS FRAME
-                    Rectangle statisticsFrame = new Rectangle(xOffSet, yOffSet + mapSelecterItem.Rectangle.Height + 10, WorldManager.WorldConfig.MapSelectorFrameWidth, WorldManager.WorldConfig.MapSelectorStatisticsFrameHeight);
+                    Rectangle statisticsFrame = new Rectangle(xOffSet, yOffSet + mapSelectorItem.Rectangle.Height + 10, WorldManager.WorldConfig.MapSelectorFrameWidth, WorldManager.WorldConfig.MapSelectorStatisticsFrameHeight);
                     // A star count outside 0 to 3 draws no statistics image.
                     switch (WorldManager.WorldConfig.Maps[i].Stars)
                     {
@@ -128,31 +126,31 @@ namespace Screens
                         if (WorldManager.WorldConfig.Maps[i].MapUnlocked)
                         {
                             Cache.Draw(Cache.GetTexture(WorldManager.WorldConfig.Maps[i].ID + "_MapIcon").Text2D, 
-                                mapSelecterItem.Rectangle, Color.White);
+                                mapSelectorItem.Rectangle, Color.White);
                         }
                         else
                         {
                             Cache.Draw(Cache.GetTexture(WorldManager.WorldConfig.Maps[i].ID + "_MapIcon").Text2D,
-                                mapSelecterItem.Rectangle, Color.White);
+                                mapSelectorItem.Rectangle, Color.White);
 
 
                         }
                     }
 
-                    mapSelecterItem.MapID = WorldManager.WorldConfig.Maps[i].ID;
-                    MapSelectorItems.Add(mapSelecterItem);
+                    mapSelectorItem.MapID = WorldManager.WorldConfig.Maps[i].ID;
+                    MapSelectorItems.Add(mapSelectorItem);
                     
                     // Moves right by a fixed 80 pixels while the next tile still fits. Otherwise
                     // it wraps to x = 80 on a new row, dropping by the tile, statistics and title
                     // heights plus 15.
-                    if (xOffSet + 80 + mapSelecterItem.Rectangle.Width < Cache.GraphicsDevice.Viewport.Width)
+                    if (xOffSet + 80 + mapSelectorItem.Rectangle.Width < Cache.GraphicsDevice.Viewport.Width)
                     {
                         xOffSet += 80;
                     }
                     else
                     {
                         xOffSet = 80;
-                        yOffSet += mapSelecterItem.Rectangle.Height + statisticsFrame.Height + titleFrame.Height + 15;
+                        yOffSet += mapSelectorItem.Rectangle.Height + statisticsFrame.Height + titleFrame.Height + 15;
                     }
 
                 }

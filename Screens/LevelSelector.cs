@@ -44,11 +44,11 @@ namespace Screens
 
                 for (int i = 0; i < LevelManager.CurrentMap.MapCells.Count; i++)
                 {
-                    LevelSelectorItem levelSelecterItem = new LevelSelectorItem();
+                    LevelSelectorItem levelSelectorItem = new LevelSelectorItem();
                     
                     // The tap area is the frame's 120-pixel square shrunk by 2 pixels on the
                     // top-left and 5 in size.
-                    levelSelecterItem.Rectangle = new Rectangle(72, 72, 115, 115);
+                    levelSelectorItem.Rectangle = new Rectangle(72, 72, 115, 115);
 
                     Cache.Draw(Cache.GetTexture("LevelSelectorFrame").Text2D,
                         new Rectangle(70, 70, 120, 120),
@@ -56,10 +56,10 @@ namespace Screens
                     
 
                     Cache.Draw(Cache.GetTexture(LevelManager.CurrentMap.MapCells[i].ID + "_Icon").Text2D, 
-                        levelSelecterItem.Rectangle, Color.White);
+                        levelSelectorItem.Rectangle, Color.White);
 
-                    levelSelecterItem.MapCellID = LevelManager.CurrentMap.MapCells[i].ID;
-                    Items.Add(levelSelecterItem);
+                    levelSelectorItem.MapCellID = LevelManager.CurrentMap.MapCells[i].ID;
+                    Items.Add(levelSelectorItem);
                     
                 }
             }
