@@ -222,24 +222,24 @@ namespace World
                     PublicEnums.MarkerType nodeHasMarkerType = 0;
 
                     // Bounds are strict, so a tap exactly on a row border matches no button.
-                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.scannerMapContextMenuButtonWidth
+                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth
                         && tapPos[1] > ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight && tapPos[1] < ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 2)
                     {
                         markerType = PublicEnums.MarkerType.Green;
                     }
-                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.scannerMapContextMenuButtonWidth
+                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth
                 && tapPos[1] > ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 2 && tapPos[1] < ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 3)
                     {
                         markerType = PublicEnums.MarkerType.Orange;
                     }
-                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.scannerMapContextMenuButtonWidth
+                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth
                     && tapPos[1] > ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 3 && tapPos[1] < ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 4)
                     {
                         markerType = PublicEnums.MarkerType.Red;
                     }
                     // Cancel starts half a row below Red, so the gap between rows 4 and 4.5 does
                     // nothing.
-                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.scannerMapContextMenuButtonWidth
+                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth
                     && tapPos[1] > ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 4 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight / 2 &&
                     tapPos[1] < ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 4 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight / 2 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight)//cancel
                     {
@@ -250,7 +250,7 @@ namespace World
 
                     // The Exit hit box begins at row 5.5, but DrawContextMenu draws the button at
                     // row 6.
-                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.scannerMapContextMenuButtonWidth
+                    if (tapPos[0] > ContextMenuPosition.X && tapPos[0] < ContextMenuPosition.X + WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth
                         && tapPos[1] > ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 5 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight / 2
                         && tapPos[1] < ContextMenuPosition.Bottom)
                     {
@@ -408,15 +408,15 @@ namespace World
                         Cache.DrawString(Cache.GetFont("small").FontFace, WorldManager.OrangeMarkerCount.ToString(), new Vector2(ContextMenuPosition.X + 2 * WorldManager.WorldConfig.NodeWidth + WorldManager.WorldConfig.NodeWidth / 2 + 5, ContextMenuPosition.Y + WorldManager.WorldConfig.NodeHeight / 2), 15f, Color.Black);
                         Cache.Draw(Cache.GetTexture("RedMarker").Text2D, new Rectangle(ContextMenuPosition.X + 4 * WorldManager.WorldConfig.NodeWidth + 5, ContextMenuPosition.Y + 5, WorldManager.WorldConfig.NodeWidth / 2, WorldManager.WorldConfig.NodeHeight / 2), Color.White);
                         Cache.DrawString(Cache.GetFont("small").FontFace, WorldManager.RedMarkerCount.ToString(), new Vector2(ContextMenuPosition.X + 4 * WorldManager.WorldConfig.NodeWidth + WorldManager.WorldConfig.NodeWidth / 2 + 5, ContextMenuPosition.Y + WorldManager.WorldConfig.NodeHeight / 2), 15f, Color.Black);
-                        Cache.Draw(Cache.GetTexture("GreenMarkerButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight, WorldManager.WorldConfig.scannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
+                        Cache.Draw(Cache.GetTexture("GreenMarkerButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight, WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
                         Cache.DrawString(Cache.GetFont("HUDScore").FontFace, "Green Marker", new Vector2(ContextMenuPosition.X + 5, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight + 5), 8f, Color.Black);
-                        Cache.Draw(Cache.GetTexture("OrangeMarkerButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 2, WorldManager.WorldConfig.scannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
+                        Cache.Draw(Cache.GetTexture("OrangeMarkerButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 2, WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
                         Cache.DrawString(Cache.GetFont("HUDScore").FontFace, "Orange Marker", new Vector2(ContextMenuPosition.X + 5, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 2 + 5), 8f, Color.Black);
-                        Cache.Draw(Cache.GetTexture("RedMarkerButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 3, WorldManager.WorldConfig.scannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
+                        Cache.Draw(Cache.GetTexture("RedMarkerButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 3, WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
                         Cache.DrawString(Cache.GetFont("HUDScore").FontFace, "Red Marker", new Vector2(ContextMenuPosition.X + 5, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 3 + 5), 8f, Color.Black);
-                        Cache.Draw(Cache.GetTexture("ContextMenuCancelButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 4 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight / 2, WorldManager.WorldConfig.scannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
+                        Cache.Draw(Cache.GetTexture("ContextMenuCancelButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 4 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight / 2, WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
                         Cache.DrawString(Cache.GetFont("HUDScore").FontFace, "Cancel", new Vector2(ContextMenuPosition.X + 5, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 4 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight / 2 + 5), 8f, Color.Black);
-                        Cache.Draw(Cache.GetTexture("ExitButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 5 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight, WorldManager.WorldConfig.scannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
+                        Cache.Draw(Cache.GetTexture("ExitButton").Text2D, new Rectangle(ContextMenuPosition.X, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 5 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight, WorldManager.WorldConfig.ScannerMapContextMenuButtonWidth, WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight), Color.White);
                         Cache.DrawString(Cache.GetFont("HUDScore").FontFace, "Exit Map", new Vector2(ContextMenuPosition.X + 5, ContextMenuPosition.Y + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight * 5 + WorldManager.WorldConfig.ScannerMapContextMenuButtonHeight + 5), 8f, Color.Black);
                     }
                 }

@@ -44,7 +44,7 @@ namespace World
 		//point is in the path
 		public bool IsPartOfPath;
 		//point is a dead end, can be remove befor drawing the path;
-		public bool DeadEndMaker;
+		public bool DeadEndMarker;
 		//Parent node's unique name
 		public string ParentUniqueID;
 
@@ -92,7 +92,7 @@ namespace World
 				IsStartNode = false;
 				IsPartOfPath = false;
 				PathID = -1;
-				DeadEndMaker = false;
+				DeadEndMarker = false;
 				Processed = false;
 				HasLetter = false;
 				NodeType = PublicEnums.NodeType.Node;
@@ -121,7 +121,7 @@ namespace World
 				DirectionAgainstParent = PublicEnums.Direction.None;
 				PathID = -1;
 				IsPartOfPath = false;
-				DeadEndMaker = false;
+				DeadEndMarker = false;
 				ParentUniqueID = String.Empty;
 				G = -1f;
 				H = -1f;

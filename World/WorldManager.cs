@@ -113,7 +113,7 @@ namespace World
         /// This methods gets the instance of the ObstacleToDraw by its name.
         /// </summary>
         /// <param name="name">
-        /// Name of the ObstacleToDrazw
+        /// Name of the ObstacleToDraw
         /// </param>
         /// <returns>
         /// ObstacleToDraw object.
@@ -175,7 +175,7 @@ namespace World
         /// This method awards points for achievement
         /// </summary>
         /// <param name="achievementType">
-        /// type of achievemnt.
+        /// type of achievement.
         /// </param>
         /// <param name="points">
         /// number of points awarded.
@@ -202,7 +202,7 @@ namespace World
                 // DrawAwardingPoints.
                 WorldManager.AwardingColor = new int[] { 127, 0, 55, 255 };  //max 255
 
-                // With NONE the animation still runs, but no caption is set and nothing is saved.
+                // With None the animation still runs, but no caption is set and nothing is saved.
                 // The caption and points text keep whatever an earlier award left there.
                 if (achievementType != PublicEnums.AcheivementType.None)
                 {
@@ -243,7 +243,7 @@ namespace World
         /// This method awards points for achievement.
         /// </summary>
         /// <param name="achievementType">
-        /// type of achievemnt.
+        /// type of achievement.
         /// </param>
         /// <param name="points">
         /// number of points awarded.
@@ -367,7 +367,7 @@ namespace World
                 {
                     for (int x = 0; x < Nodes.Count; x++)
                     {
-                        // Every node is reset to VERYCOLD first, so the check below always passes
+                        // Every node is reset to VeryCold first, so the check below always passes
                         // and each node's warmth is recomputed from scratch on every call.
                         Nodes[x].Warmth = PublicEnums.NodeWarmth.VeryCold;
 
@@ -565,8 +565,8 @@ namespace World
                             {
                                 Cache.Avatar = new Avatar();
                                 Cache.Avatar.CurrentPosition =
-                                    new Vector2((float)LevelManager.CurrentMap.CurrentMapCell.AvatarPlacement[0].AvatarStartX,
-                                        (float)LevelManager.CurrentMap.CurrentMapCell.AvatarPlacement[0].AvatarStartY);
+                                    new Vector2(LevelManager.CurrentMap.CurrentMapCell.AvatarPlacement[0].AvatarStartX,
+                                        LevelManager.CurrentMap.CurrentMapCell.AvatarPlacement[0].AvatarStartY);
                                 Cache.Avatar.FuturePosition = Cache.Avatar.CurrentPosition;
                             }
 
@@ -1225,7 +1225,7 @@ namespace World
         }
 
         /// <summary>
-        /// This method determines if a Rectangle's boundaries are allowing it to be Visisble
+        /// This method determines if a Rectangle's boundaries are allowing it to be Visible
         /// if it is placed left from right.
         /// </summary>
         /// <param name="rect">the rectangle</param>

@@ -285,8 +285,8 @@ namespace World
         {
             try
             {
-                    WorldManager.GreenMarkerCount = WorldManager.WorldConfig.DefautlGreenMarkerCount;
-                    WorldManager.OrangeMarkerCount = WorldManager.WorldConfig.DefautlOrangeMarkerCount;
+                    WorldManager.GreenMarkerCount = WorldManager.WorldConfig.DefaultGreenMarkerCount;
+                    WorldManager.OrangeMarkerCount = WorldManager.WorldConfig.DefaultOrangeMarkerCount;
                     WorldManager.RedMarkerCount = WorldManager.WorldConfig.DefaultRedMarkerCount;
             }
             catch (Exception err)

@@ -45,7 +45,7 @@ namespace World
         /// <summary>
         /// Straight step cost. It is set to 10 by CalculateG and reset to -1 by GeneratePath.
         /// </summary>
-        public static int GRAtio = -1;
+        public static int GRatio = -1;
         /// <summary>
         /// Diagonal step cost. Nothing here assigns it, so it stays -1 unless set elsewhere.
         /// </summary>
@@ -490,7 +490,7 @@ namespace World
                 OpenList.Clear();
                 OpenList = null;
 
-                GRAtio = -1; HRatio = -1; GDiagonalRatio = -1;
+                GRatio = -1; HRatio = -1; GDiagonalRatio = -1;
 
                 _StartNode = null;
                 _ParentNode = null;
@@ -748,13 +748,13 @@ namespace World
             {
                 if (!currentNode.IsStartNode)
                 {
-                    if (currentNode.G + GRAtio < adjacentNode.G)
+                    if (currentNode.G + GRatio < adjacentNode.G)
                     {
                         adjacentNode.IsAdjacentToCurrent = true;
                         adjacentNode.ParentRow = currentNode.Row;
                         adjacentNode.ParentID = currentNode.ID;
-                        adjacentNode.DirectionAgainstParent = DetermineDirectionAgainsParent(adjacentNode, currentNode);
-                        adjacentNode.G = currentNode.G + GRAtio;
+                        adjacentNode.DirectionAgainstParent = DetermineDirectionAgainstParent(adjacentNode, currentNode);
+                        adjacentNode.G = currentNode.G + GRatio;
                         CalculateH(adjacentNode, _EndPoint);
                         adjacentNode.F = (adjacentNode.G + adjacentNode.H);
                     }
@@ -770,7 +770,7 @@ namespace World
         /// Direction from parent to adjacent node, checked as Left, Up, Right, Down. Non-walkable
         /// or non-neighbouring nodes give Stand.
         /// </summary>
-        public static PublicEnums.Direction DetermineDirectionAgainsParent(Node adjacentNode, Node parentNode)
+        public static PublicEnums.Direction DetermineDirectionAgainstParent(Node adjacentNode, Node parentNode)
         {
             int id = -1;
             int row = -1;
@@ -1230,7 +1230,7 @@ namespace World
         {
             try
             {
-                GRAtio = 10;
+                GRatio = 10;
 
                 if (adjacentNode.DirectionAgainstParent == PublicEnums.Direction.DiagonalLeftUp ||
                     adjacentNode.DirectionAgainstParent == PublicEnums.Direction.DiagonalRightUp ||
@@ -1240,7 +1240,7 @@ namespace World
                     adjacentNode.G = parent.G + GDiagonalRatio;
                 }
                 else {
-                    adjacentNode.G = parent.G + GRAtio;
+                    adjacentNode.G = parent.G + GRatio;
                 }
             }
             catch (Exception ex)
@@ -1259,8 +1259,8 @@ namespace World
         {
             try
             {
-                n.H = (int)((Math.Abs(n.Rectangle.X - (_EndNode.Rectangle.X + (_EndNode.Rectangle.Width / 2)))
-                            + Math.Abs(n.Rectangle.Y - (_EndNode.Rectangle.Y + (_EndNode.Rectangle.Height / 2)))));
+                n.H = Math.Abs(n.Rectangle.X - (_EndNode.Rectangle.X + (_EndNode.Rectangle.Width / 2)))
+                            + Math.Abs(n.Rectangle.Y - (_EndNode.Rectangle.Y + (_EndNode.Rectangle.Height / 2)));
 
                 // Added before scaling, so the tie-breaker is also multiplied by 10.
                 n.H += (float)GetTieBreaker(n);
@@ -2434,7 +2434,7 @@ namespace World
                 {
                     if (!n.IsStartNode)
                     {
-                        n.DeadEndMaker = true; n.IsWalkable = false; n.IsAdjacentToCurrent = false; n.IsPartOfPath = false;
+                        n.DeadEndMarker = true; n.IsWalkable = false; n.IsAdjacentToCurrent = false; n.IsPartOfPath = false;
                         n.ParentID = -1; n.ParentRow = -1; n.PathID = -1; n.F = 0; n.G = 0; n.H = 0;
                     }
                 }

@@ -985,7 +985,7 @@ namespace World
                                 if (scanner.Rectangle.X == letter.Pos[0] && scanner.Rectangle.Y == letter.Pos[1])
                                 {
                                     scanner.NodeType = PublicEnums.NodeType.Letter;
-                                    scanner.LetterInstnace = letter;
+                                    scanner.LetterInstance = letter;
                                     return;
                                 }
                             }
@@ -1052,8 +1052,8 @@ namespace World
                         else if (node.NodeType == PublicEnums.NodeType.Letter)
                         {
                             CurrentNodeHasLetter = true;
-                            LetterInstance = node.LetterInstnace;
-                            node.LetterInstnace = null;
+                            LetterInstance = node.LetterInstance;
+                            node.LetterInstance = null;
                         }
                         else
                         {

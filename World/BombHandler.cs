@@ -373,7 +373,7 @@ namespace World
             int[] numbers;
 
             //local vars
-            int amountOfRepeatition = 0,
+            int amountOfRepetition = 0,
             maxAmountOfRepeat = 0,
             myElement = 0;
 
@@ -389,27 +389,27 @@ namespace World
                 // is being assigned.
                 for (int i = 0; i < numbers.Length; i++)
                 {
-                    amountOfRepeatition = 0;
+                    amountOfRepetition = 0;
                     for (int j = 0; j < numbers.Length; j++)
                     {
                         if (numbers[i] == numbers[j])
                         {
-                            amountOfRepeatition += 1;
+                            amountOfRepetition += 1;
                         }
                     }
 
                     //keep the most repeated number, the smallest one on a tie
-                    if (amountOfRepeatition == maxAmountOfRepeat)
+                    if (amountOfRepetition == maxAmountOfRepeat)
                     {
                         if (numbers[myElement] > numbers[i])
                         {
-                            maxAmountOfRepeat = amountOfRepeatition;
+                            maxAmountOfRepeat = amountOfRepetition;
                             myElement = i;
                         }
                     }
-                    else if (amountOfRepeatition > maxAmountOfRepeat)
+                    else if (amountOfRepetition > maxAmountOfRepeat)
                     {
-                        maxAmountOfRepeat = amountOfRepeatition;
+                        maxAmountOfRepeat = amountOfRepetition;
                         myElement = i;
                     }
                 }

@@ -47,7 +47,7 @@ namespace World
             public bool Selected;
             public Rectangle Rectangle;
             public bool Processed; //scanned and finished drawing the letter
-            public Letter LetterInstnace;
+            public Letter LetterInstance;
             public bool HasLetter;
             public string MapCellID;
             public PublicEnums.NodeWarmth Warmth;

@@ -99,13 +99,13 @@ namespace World
 		//scanner map context menu objects
 		public int ScannerMapContextMenuWidth;
 		public int ScannerMapContextMenuHeight;
-		public int scannerMapContextMenuButtonWidth;
+		public int ScannerMapContextMenuButtonWidth;
 		public int ScannerMapContextMenuButtonHeight;
 
 		//marker manager
 		public int DefaultRedMarkerCount;
-		public int DefautlOrangeMarkerCount;
-		public int DefautlGreenMarkerCount;
+		public int DefaultOrangeMarkerCount;
+		public int DefaultGreenMarkerCount;
 
 		/// <summary>
 		/// Lists for obstacles, items, bombs and textures are not created here and stay null until
@@ -160,8 +160,8 @@ namespace World
 
 			    // All three marker colours start with the same count of 35.
 			    DefaultRedMarkerCount = 35;
-			    DefautlGreenMarkerCount = 35;
-			    DefautlOrangeMarkerCount = 35;
+			    DefaultGreenMarkerCount = 35;
+			    DefaultOrangeMarkerCount = 35;
 
 				// The warmth values fall from very cold to very hot, so a lower value sits closer
 				// to the hot end. Keep that order if any value is changed.
@@ -224,7 +224,7 @@ namespace World
 				// Multiplies in place, so the four context menu fields are counts of nodes until
 				// this runs and pixels afterwards. A second call multiplies again, e.g. 2 becomes
 				// 60 and then 1800 with NodeWidth 30.
-				scannerMapContextMenuButtonWidth *= NodeWidth;
+				ScannerMapContextMenuButtonWidth *= NodeWidth;
 				ScannerMapContextMenuButtonHeight *= NodeHeight;
 
 				ScannerMapContextMenuWidth *= NodeWidth;
