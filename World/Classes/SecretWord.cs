@@ -93,7 +93,6 @@ namespace World.Classes
         {
             List<int> indexList;
             Letter newLetter = null;
-            string tmpWord = Word;
             
 
             try
@@ -149,8 +148,8 @@ namespace World.Classes
         {
             Random rnd;
             int nodeInd;
-            bool badLetter;
-            bool isWalk = false;
+            bool letterPlaced;
+            bool nodeRejected = false;
             List<Node> nodes = WorldManager.Nodes;
             List<int> badIndexes = new List<int>();
             List<int[]> takenPositions = new List<int[]>();
@@ -168,10 +167,10 @@ namespace World.Classes
                         // a tile. The cell IDs are compared case-insensitively.
                         if (Letters[ind].MapCellID.ToLower() == LevelManager.CurrentMap.CurrentMapCell.ID.ToLower() && !Letters[ind].Uncovered)
                         {
-                            badLetter = false;
-                            // badLetter turns true only once a tile is assigned, so the loop keeps
+                            letterPlaced = false;
+                            // letterPlaced turns true only once a tile is assigned, so the loop keeps
                             // drawing random nodes until one passes every check or none is left.
-                            while (!badLetter && badIndexes.Count < nodes.Count)
+                            while (!letterPlaced && badIndexes.Count < nodes.Count)
                             {
                                 rnd = new Random();
                                 nodeInd = rnd.Next(0, nodes.Count);
@@ -184,17 +183,17 @@ namespace World.Classes
 
 
                                 //check if they are not bomb nodes
-                                isWalk = false;
+                                nodeRejected = false;
                                 for (int i = 0; i < LevelManager.CurrentMap.CurrentMapCell.Bombs.Count; i++)
                                 {
                                     if (LevelManager.CurrentMap.CurrentMapCell.Bombs[i].Position.X == nodes[nodeInd].Rectangle.X && LevelManager.CurrentMap.CurrentMapCell.Bombs[i].Position.Y == nodes[nodeInd].Rectangle.Y)
                                     {
-                                        isWalk = true;
+                                        nodeRejected = true;
                                         break;
                                     }
                                 }
 
-                                if (isWalk)
+                                if (nodeRejected)
                                 {
                                     badIndexes.Add(nodeInd);
                                 }
@@ -207,27 +206,27 @@ namespace World.Classes
                                         {
                                             if (takenPositions[i][0] == nodes[nodeInd].Rectangle.X + WorldManager.WorldConfig.NodeWidth && takenPositions[i][1] == nodes[nodeInd].Rectangle.Y)
                                             {
-                                                isWalk = true;
+                                                nodeRejected = true;
                                                 break;
                                             }
                                             else if (takenPositions[i][0] == nodes[nodeInd].Rectangle.X - WorldManager.WorldConfig.NodeWidth && takenPositions[i][1] == nodes[nodeInd].Rectangle.Y)
                                             {
-                                                isWalk = true;
+                                                nodeRejected = true;
                                                 break;
                                             }
                                             else if (takenPositions[i][0] == nodes[nodeInd].Rectangle.X && takenPositions[i][1] == nodes[nodeInd].Rectangle.Y - WorldManager.WorldConfig.NodeHeight)
                                             {
-                                                isWalk = true;
+                                                nodeRejected = true;
                                                 break;
                                             }
                                             else if (takenPositions[i][0] == nodes[nodeInd].Rectangle.X && takenPositions[i][1] == nodes[nodeInd].Rectangle.Y + WorldManager.WorldConfig.NodeHeight)
                                             {
-                                                isWalk = true;
+                                                nodeRejected = true;
                                                 break;
                                             }
                                         }
 
-                                        if (isWalk)
+                                        if (nodeRejected)
                                         {
                                             badIndexes.Add(nodeInd);
                                             continue;
@@ -252,7 +251,7 @@ namespace World.Classes
                                             //flag position
                                             takenPositions.Add(new int[] { nodes[nodeInd].Rectangle.X, nodes[nodeInd].Rectangle.Y });
 
-                                            badLetter = true;
+                                            letterPlaced = true;
 
                                             break;
                                         }
