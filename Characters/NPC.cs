@@ -61,10 +61,10 @@ namespace Characters {
         private int[] _FieldOfViewRect2;
         private int[] _FieldOfViewRect3;
         private int _FieldOfViewCT;
-        private double _ElapsedMs2;
-        private double _ElapsedMs1;
-        private double _ElapsedMs3;
-        private double _ElapsedMs4;
+        private double _FieldOfViewStartTime;
+        private double _WaitStartTime;
+        private double _ShootingStartTime;
+        private double _CircleShownTime;
         private bool _IsWaiting;
         private bool _IsFieldOfViewTimed;
         private int _CurrentFieldOfViewTime;
@@ -185,26 +185,26 @@ namespace Characters {
                 if (CurrentState == PublicEnums.NPCState.Walking) {
                     // Cooldown after the avatar escapes: the three sight circles reappear one by
                     // one, each at least 1000 ms after the previous one was first drawn
-                    // (_ElapsedMs4 is reset in _DrawFieldOfView). The early returns keep the NPC
+                    // (_CircleShownTime is reset in _DrawFieldOfView). The early returns keep the NPC
                     // still until all three are shown.
                     if (_IsHeatCooling) {
                         if (!IsDistracting) {
                             if (!_Circle1Drawn) {
-                                if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs4 > 1000) {
+                                if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _CircleShownTime > 1000) {
                                     _DrawCircle1 = true;
                                     return;
                                 }
                             }
 
                             if (!_Circle2Drawn) {
-                                if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs4 > 1000) {
+                                if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _CircleShownTime > 1000) {
                                     _DrawCircle2 = true;
                                     return;
                                 }
                             }
 
                             if (!_Circle3Drawn) {
-                                if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs4 > 1000) {
+                                if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _CircleShownTime > 1000) {
                                     _DrawCircle3 = true;
                                     return;
                                 }
@@ -344,13 +344,13 @@ namespace Characters {
                     if (_XReached && _YReached) {
                         if (!_IsWaiting) {
                             if (MovePatterns[MovePatternCt].WaitTime > 0) {
-                                _ElapsedMs1 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                                _WaitStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                                 _IsWaiting = true;
                             }
                         } else {
-                            if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs1 >= MovePatterns[MovePatternCt].WaitTime) {
+                            if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _WaitStartTime >= MovePatterns[MovePatternCt].WaitTime) {
                                 _IsWaiting = false;
-                                _ElapsedMs1 = 0;
+                                _WaitStartTime = 0;
                             }
                         }
 
@@ -379,13 +379,13 @@ namespace Characters {
                         }
 
                         if (!_InTheMiddleOfShooting) {
-                            _ElapsedMs3 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                            _ShootingStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                             _InTheMiddleOfShooting = true;
                         }
 
                         _CurrentTexture = _GetTextureInstanceByType(PublicEnums.NPCTextureType.Attack);
 
-                        if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs3 >= 1000) {
+                        if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ShootingStartTime >= 1000) {
                             Cache.Avatar.HurtAvatar(Strength);
                             _InTheMiddleOfShooting = false;
                             _CurrentTexture = _GetTextureInstanceByType(PublicEnums.NPCTextureType.Attack1);
@@ -397,7 +397,7 @@ namespace Characters {
                         _IsHeatCooling = true;
                         HeatDrawn = false;
                         WorldManager.IsHeatActive = false;
-                        _ElapsedMs4 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                        _CircleShownTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                         
                         _AvatarSpotted = false;
                         CurrentState = PublicEnums.NPCState.Walking;
@@ -559,11 +559,11 @@ namespace Characters {
                         // A timed field of view restarts its timer from now instead of the moment
                         // it was saved.
                         if (_IsFieldOfViewTimed) {
-                            _ElapsedMs2 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                            _FieldOfViewStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                         }
 
                         _IsWaiting = false;
-                        _ElapsedMs1 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                        _WaitStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
 
                         _UpdateMovePattern();
                         WorldManager.StoredFOVs.RemoveAt(i);
@@ -657,8 +657,8 @@ namespace Characters {
                                     MovePatterns[MovePatternCt].WaitTime = DetermineWaitTimeBasedOnIQ();
                                     MovePatterns[MovePatternCt].FieldsOfView[i].Time = DetermineWaitTimeBasedOnIQ();
                                     MovePatterns[MovePatternCt].IsMoving = false;
-                                    _ElapsedMs1 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
-                                    _ElapsedMs2 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                                    _WaitStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                                    _FieldOfViewStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                                     IsDistracting = true;
                                     ClearDistractionControl();
                                     break;
@@ -742,7 +742,7 @@ namespace Characters {
                             };
 
                             if (MovePatterns[MovePatternCt].FieldsOfView[i].Time > 0) {
-                                _ElapsedMs2 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                                _FieldOfViewStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                                 _IsFieldOfViewTimed = true;
                                 _CurrentFieldOfViewTime = MovePatterns[MovePatternCt].FieldsOfView[i].Time;
                             } else {
@@ -762,13 +762,13 @@ namespace Characters {
                         }
                     }
                 } else {
-                    if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _ElapsedMs2 >= _CurrentFieldOfViewTime) {
+                    if (Cache.GameTime.TotalGameTime.TotalMilliseconds - _FieldOfViewStartTime >= _CurrentFieldOfViewTime) {
                         // While distracted the field of view stays on the throw direction even
                         // after its time is up.
                         if (!IsDistracting) {
                             _IsFieldOfViewTimed = false;
                             _CurrentFieldOfViewTime = 0;
-                            _ElapsedMs2 = 0;
+                            _FieldOfViewStartTime = 0;
 
                             if ((_FieldOfViewCT + 1) < MovePatterns[MovePatternCt].FieldsOfView.Count) {
                                 _FieldOfViewCT++;
@@ -1160,9 +1160,9 @@ namespace Characters {
                                     break;
                             }
 
-                            // _ElapsedMs1 is reset here so the wait timer in MoveNPC starts from
+                            // _WaitStartTime is reset here so the wait timer in MoveNPC starts from
                             // the moment of spotting.
-                            _ElapsedMs1 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                            _WaitStartTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                         } else {
                             Cache.Avatar.SetAvatarSpottedButHidden(_FieldOfViewRect1, _FieldOfViewRect2, _FieldOfViewRect3);
                         }
@@ -1394,7 +1394,7 @@ namespace Characters {
                         Cache.Draw(_CircleTexture, _FieldOfViewRect1, Color.White);
                         if (!_Circle1Drawn) {
                             _Circle1Drawn = true;
-                            _ElapsedMs4 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                            _CircleShownTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                         }
 
                     }
@@ -1403,7 +1403,7 @@ namespace Characters {
                         Cache.Draw(_CircleTexture, _FieldOfViewRect2, Color.White);
                         if (!_Circle2Drawn) {
                             _Circle2Drawn = true;
-                            _ElapsedMs4 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                            _CircleShownTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                         }
                     }
 
@@ -1411,7 +1411,7 @@ namespace Characters {
                         Cache.Draw(_CircleTexture, _FieldOfViewRect3, Color.White);
                         if (!_Circle3Drawn) {
                             _Circle3Drawn = true;
-                            _ElapsedMs4 = Cache.GameTime.TotalGameTime.TotalMilliseconds;
+                            _CircleShownTime = Cache.GameTime.TotalGameTime.TotalMilliseconds;
                         }
                     }
                 }
